@@ -1,0 +1,9 @@
+using System;
+
+namespace DallaVo.DataManagement
+{
+  public class ApplicationDataStorageAsset : DataStorageAsset
+  {
+    public override Type BaseNodeType { get { return typeof(ApplicationDataStorageNode); } }
+  }
+}

@@ -1,0 +1,8 @@
+namespace DallaVo
+{
+    using UnityEngine;
+
+    public class EmbeddedScriptableObjectAttribute : PropertyAttribute
+    {
+    }
+}

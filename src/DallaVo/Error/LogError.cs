@@ -1,0 +1,24 @@
+namespace DallaVo.Error
+{
+  public class LogError : IError
+  {
+    private readonly string logCategory;
+    private readonly string message;
+
+    public void Log()
+    {
+    }
+
+    public LogError(string logCategory, string message)
+    {
+      this.logCategory = logCategory;
+      this.message = message;
+    }
+
+    public LogError(IDebugLogType logObject, string message)
+    {
+      this.logCategory = DebugLogging.GetLogCategory(logObject);
+      this.message = message;
+    }
+  }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DallaVo.IdleCastle.Views;
+
+namespace DallaVo.IdleCastle.Views
+{
+    public class FortificationHeroSlot : Slot
+    {
+    }
+}

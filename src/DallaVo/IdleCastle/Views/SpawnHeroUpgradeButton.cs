@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace DallaVo.IdleCastle.Views
+{
+    public class SpawnHeroUpgradeButton : UpgradeButton
+    {
+        protected override void OnEnable() {
+            base.OnEnable();
+            Managers.HeroManager.OnHasSlots += HandleSlots;
+        }
+
+        void HandleSlots(bool hasSlots) {
+            SetCanUseButton(hasSlots);
+            EnableButton(hasSlots);
+        }
+
+        private void Start() {
+            EnableButton(CheckIfSlotAvailable());
+        }
+
+        private bool CheckIfSlotAvailable() {
+            SetCanUseButton(Managers.CastleManager.Instance.CastleHasAvailableSlots());
+            return canUseButton;
+        }
+
+        public override void ButtonPressed() {
+            base.ButtonPressed();
+            EnableButton(CheckIfSlotAvailable());
+        }
+
+        protected override void OnDisable() {
+            base.OnDisable();
+            Managers.HeroManager.OnHasSlots -= HandleSlots;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DallaVo.Ui
+{
+	public class UiDataStorageNodeButtonAnimationValue : UiDataStorageNodeEnumerationValue< UiDataStorageNodeButton.Animation >
+	{
+		
+	}
+	
+}

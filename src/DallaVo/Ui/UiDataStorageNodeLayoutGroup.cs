@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+namespace DallaVo.Ui {
+    public class UiDataStorageNodeLayoutGroup : UiDataStorageNode {
+        public TextAnchorValue childAlignment;
+    }
+}

@@ -1,0 +1,7 @@
+namespace DallaVo.Ui
+{
+	public class UiDataStorageNodeOnboarding : UiDataStorageNode
+	{
+		public StringValue onboardingElementId;
+	}
+}

@@ -1,0 +1,9 @@
+using Value = DallaVo.Ui.UiDataStorageNode.RectangleValue;
+
+namespace DallaVo.Ui
+{
+    public class UiDataStorageNodeScreenRectangle : UiDataStorageNodeScreenPosition
+    {
+        public Value screenRectangle;
+    }
+}

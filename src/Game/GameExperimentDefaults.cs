@@ -1,0 +1,9 @@
+namespace Game
+{
+    using System;
+
+    [Serializable]
+    public class GameExperimentDefaults
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Game
+{
+    using Template;
+    using UnityEngine;
+
+    public class GameIdleTemplateInitialiser : IdleTemplateInitialiser
+    {
+        public enum ExperimentMode
+        {
+            None,
+            DayTwoRetention,
+            DayTwoRetentionSlow,
+            DayTwoRetentionFast
+        }
+    }
+}

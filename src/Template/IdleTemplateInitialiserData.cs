@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Template
+{
+    public class IdleTemplateInitialiserData : ScriptableObject
+    {
+        public IdleTemplateInitialiser.Experiment[] experimentList;
+
+        public Game.GameIdleTemplateInitialiser.ExperimentMode debugExperiment;
+    }
+}

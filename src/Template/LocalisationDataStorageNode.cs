@@ -1,0 +1,10 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Ornaments")]
+	public class LocalisationOrnaments : LocalisationDataStorageNode { }
+
+	[DataStorageNode.Sheet("Worlds")]
+	public class LocalisationWorlds : LocalisationDataStorageNode { }
+}

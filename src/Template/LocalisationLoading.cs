@@ -1,0 +1,10 @@
+using DallaVo.DataManagement;
+using UnityEngine;
+
+namespace Template
+{
+    [DataStorageNode.Sheet("Loading")]
+    public class LocalisationLoading : LocalisationDataStorageNode
+    {
+    }
+}

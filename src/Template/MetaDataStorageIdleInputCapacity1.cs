@@ -1,0 +1,7 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Input Capacity 1")]
+	public class MetaDataStorageIdleInputCapacity1 : MetaDataStorageIdleCapacity { }
+}

@@ -1,0 +1,7 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Input Capacity 2")]
+	public class MetaDataStorageIdleInputCapacity2 : MetaDataStorageIdleCapacity { }
+}

@@ -1,0 +1,7 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Output Rate")]
+	public class MetaDataStorageIdleOutputRate : MetaDataStorageIdleRate { }
+}

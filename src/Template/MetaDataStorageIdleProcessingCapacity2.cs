@@ -1,0 +1,7 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Processing Capacity 2")]
+	public class MetaDataStorageIdleProcessingCapacity2 : MetaDataStorageIdleCapacity { }
+}

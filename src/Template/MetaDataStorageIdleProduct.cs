@@ -1,0 +1,11 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Product")]
+	public class MetaDataStorageIdleProduct : MetaDataStorageIdleUpgrade
+	{
+		[DataStorageNode.Column("Value")]
+		public double value;
+	}
+}

@@ -1,0 +1,7 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Side Menu 1")]
+	public class MetaDataStorageIdleSideButton1 : MetaDataStorageIdleButton { }
+}

@@ -1,0 +1,7 @@
+using DallaVo.DataManagement;
+
+namespace Template
+{
+	[DataStorageNode.Sheet("Side Menu 2")]
+	public class MetaDataStorageIdleSideButton2 : MetaDataStorageIdleButton { }
+}
