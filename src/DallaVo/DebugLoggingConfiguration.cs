@@ -14,16 +14,16 @@ namespace DallaVo
         /// </summary>
         public void Activate()
         {
-            DebugLogging.EnableCategory("<Uncategorised>", LogType.Log, false);
+            global::DebugLogging.Debug.EnableCategory("<Uncategorised>", LogType.Log, false);
 
             foreach (string categoryName in logEnabledCategoryList)
-                DebugLogging.EnableCategory(categoryName, LogType.Log, true);
+                global::DebugLogging.Debug.EnableCategory(categoryName, LogType.Log, true);
 
             foreach (string categoryName in warningDisabledCategoryList)
-                DebugLogging.EnableCategory(categoryName, LogType.Warning, false);
+                global::DebugLogging.Debug.EnableCategory(categoryName, LogType.Warning, false);
 
             foreach (string categoryName in errorDisabledCategoryList)
-                DebugLogging.EnableCategory(categoryName, LogType.Error, false);
+                global::DebugLogging.Debug.EnableCategory(categoryName, LogType.Error, false);
         }
     }
 }

@@ -16,11 +16,11 @@ namespace DallaVo
             bool AllowPrefabReferences { get; }
         }
 
-        protected class ExtendedAttribute : System.Attribute {}
+        public class ExtendedAttribute : System.Attribute {}
 
-        protected class IgnorePrefabSerialisationAttribute : ExtendedAttribute {}
+        public class IgnorePrefabSerialisationAttribute : ExtendedAttribute {}
 
-        protected class NullPrefabSerialisationAttribute : ExtendedAttribute {}
+        public class NullPrefabSerialisationAttribute : ExtendedAttribute {}
 
         #endregion
     }

@@ -327,7 +327,7 @@ public static class TouchableObjectNotificationHelper
     {
         // Create new INotification.
         return notificationType.MakeGenericType( type ).
-            GetConstructor( new Type[]{type} ).
+            GetConstructor( new Type[]{typeof(UnityBehaviour)} ).
                 Invoke( new object[]{linkedBehaviour} ) as INotification;
     }
     

@@ -40,7 +40,7 @@ namespace DallaVo
         public void Listen<TNotification>(INotificationListener listener, Action<TNotification> action, Predicate<TNotification> predicate)
             where TNotification : INotification
         {
-            Manager.Listen(listener, action, predicate);
+            Manager.Listen<TNotification>(listener, action, predicate);
         }
 
         public void Listen<TActionNotification, TPredicateNotification>(INotificationListener listener, Action<TActionNotification> action, Predicate<TPredicateNotification> predicate)

@@ -54,7 +54,7 @@ namespace DallaVo {
 		}
 
 		private State currentState;
-		private Scene currentScene;
+		private UnityEngine.SceneManagement.Scene currentScene;
 		/// <summary>
 		/// One-shot hooks set during initialisation; EnterLoadingAssets calls each at most once and
 		/// then clears it, so each assignment serves a single transition.
@@ -163,7 +163,7 @@ namespace DallaVo {
 		/// </summary>
 		public Action<Action<bool>> PrepareLoadAssetsAction {
 			set {
-				if(!DallaVo.Initialiser.InInitialise) {
+				if(!Initialiser.InInitialise) {
 					throw new InvalidOperationException("PrepareLoadAssetsAction can only be assigned from Initialiser.OnInitialise");
 				}
 				
@@ -181,7 +181,7 @@ namespace DallaVo {
 		/// </summary>
 		public Action<Action> LoadAssetsAction {
 			set {
-				if(!DallaVo.Initialiser.InInitialise) {
+				if(!Initialiser.InInitialise) {
 					throw new InvalidOperationException("LoadAssetsAction can only be assigned from Initialiser.OnInitialise");
 				}
 				
@@ -273,7 +273,7 @@ namespace DallaVo {
 				throw new ArgumentException("Cannot load into a scene from within itself (" + sceneName + ")");
 			}
 
-			Scene unloadScene = currentScene;
+			UnityEngine.SceneManagement.Scene unloadScene = currentScene;
 			loadingSceneMap.Add(sceneName);
 			AsyncOperation loadingSceneOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(sceneName, LoadSceneMode.Additive);
 			currentState = State.LoadingScene;

@@ -583,9 +583,9 @@ namespace DallaVo
 			/// The new() constraint means every manager type has a public parameterless
 			/// constructor; TryGetManager reports an absent manager through its bool.
 			/// </summary>
-			TManager GetManager<TManager>() where TManager : DallaVo.Hierarchy.BaseManager, new();
+			TManager GetManager<TManager>() where TManager : DallaVo.BaseManager, new();
 
-			bool TryGetManager<TManager>(out TManager manager) where TManager : DallaVo.Hierarchy.BaseManager, new();
+			bool TryGetManager<TManager>(out TManager manager) where TManager : DallaVo.BaseManager, new();
 		}
 
 		// Interface Type

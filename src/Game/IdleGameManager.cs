@@ -1,7 +1,7 @@
 namespace Game
 {
     using DallaVo.IdleCastle.Managers;
-    using DallaVo.SceneManager;
+    using static DallaVo.SceneManager;
     using Template;
 
     public sealed class IdleGameManager : IdleTemplateGameManager

@@ -98,7 +98,7 @@ namespace MetaGame
                 metaManager.Initialiser.AnalyticsManager.LogIncrementalDoubleRewardOffered(profileManager.CurrentLevel, rewardMultiplier);
             }
             doubleButton.pressEnabled.Value = IsRewardedAdAvailable;
-            doubleButtonToggle.CurrentState = doubleButton.pressEnabled.Value ? UiDataStorageNodeSelectorToggle.State.Enabled : UiDataStorageNodeSelectorToggle.State.Disabled;
+            doubleButtonToggle.CurrentState = doubleButton.pressEnabled.Value ? UiDataStorageNodeSelectorToggle.State.On : UiDataStorageNodeSelectorToggle.State.Off;
 
             anim = GetComponent<Animation>();
             anim.Play(ShowPanel);
@@ -117,7 +117,7 @@ namespace MetaGame
         public void OnRewardedAdReady()
         {
             doubleButton.pressEnabled.Value = IsRewardedAdAvailable;
-            doubleButtonToggle.CurrentState = doubleButton.pressEnabled.Value ? UiDataStorageNodeSelectorToggle.State.Enabled : UiDataStorageNodeSelectorToggle.State.Disabled;
+            doubleButtonToggle.CurrentState = doubleButton.pressEnabled.Value ? UiDataStorageNodeSelectorToggle.State.On : UiDataStorageNodeSelectorToggle.State.Off;
         }
 
         bool IsRewardedAdAvailable

@@ -24,7 +24,7 @@ namespace MetaGame
             }
 
             int currencyCount = Enum.GetNames(typeof(CurrencyId)).Length;
-            currencies = new Currency[upgradeCount];
+            currencies = new Currency[currencyCount];
             for (int i = 0; i < currencyCount; ++i)
             {
                 currencies[i] = new Currency((CurrencyId)i, Int64.Parse(UnityEngine.PlayerPrefs.GetString(KEY_PREFIX + ((CurrencyId)i).ToString(), "0")));

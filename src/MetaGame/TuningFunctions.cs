@@ -10,7 +10,15 @@ namespace MetaGame
         /// <returns>The upgrade cost.</returns>
         public static long GetUpgradeCost(UpgradeId upgrade, int upgradeLevel)
         {
-            throw new NotImplementedException("Must implement the upgrade cost function");
+            switch (upgrade)
+            {
+                case UpgradeId.Upgrade0:
+                    return (long)(Math.Pow(1.2, upgradeLevel - 1) * 10);
+                case UpgradeId.Upgrade1:
+                    return (long)(Math.Pow(1.2, upgradeLevel - 2) * 100);
+                default:
+                    return (long)(Math.Pow(1.2, upgradeLevel - 3) * 200);
+            }
         }
 
         /// <summary>

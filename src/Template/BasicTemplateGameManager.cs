@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using DallaVo;
 using DallaVo.AssetManagement;
 using DallaVo.Localisation;
-using DallaVo.SceneManager;
+using static DallaVo.SceneManager;
 using DallaVo.Ui;
 using DallaVo.Utilities.Adverts;
 using UnityEngine;
@@ -243,7 +243,7 @@ namespace Template {
 
         #region Analytics and AB testing
         
-        public void LogAnalytics(String eventName, Dictionary<String, Object> eventData) {
+        public void LogAnalytics(String eventName, Dictionary<String, object> eventData) {
             AnalyticsManager.LogGameEvent(eventName, eventData);
         }
 

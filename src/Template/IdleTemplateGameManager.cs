@@ -5,7 +5,7 @@ using DallaVo;
 using DallaVo.AssetManagement;
 using DallaVo.DataManagement;
 using DallaVo.Execution;
-using DallaVo.SceneManager;
+using static DallaVo.SceneManager;
 using DallaVo.Ui;
 using DallaVo.Utilities.Adverts;
 using DallaVo.Localisation;
@@ -1455,7 +1455,7 @@ namespace Template
             int level = GetOrnamentLevel(id, world) + 1;
             PlayerPrefs.SetInt(GetOrnamentLevelKey(id, world), level);
             OnOrnamentLevelChange?.Invoke(GetOrnamentTuple(id, world), level);
-            Currency += cost;
+            Currency -= cost;
             LogCurrencySink("Ornament", id, cost);
         }
 
@@ -1469,7 +1469,7 @@ namespace Template
             int level = GetUpgradeLevel(idleUpgrade, world) + 1;
             PlayerPrefs.SetInt(GetUpgradeLevelKey(idleUpgrade, world), level);
             OnLevelChange?.Invoke(idleUpgrade, level);
-            Currency += cost;
+            Currency -= cost;
             string identifier = idleUpgrade.ToString();
             int identifierLevel = level + 1;
             LogCurrencySink("Upgrade", identifier, cost);

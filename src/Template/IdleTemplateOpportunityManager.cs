@@ -286,7 +286,7 @@ namespace Template
 				if (opportunity.offerDuration > 0)
 				{
 					int time = GetOfferedTime(opportunity);
-					float progress = (RealEpochSeconds - time) / (float)opportunity.offerDuration;
+					float progress = (float)(RealEpochSeconds - time) / opportunity.offerDuration;
 					OnOfferProgress?.Invoke(opportunity, progress);
 
 					if (epochSeconds > time + opportunity.offerDuration)

@@ -54,6 +54,11 @@ namespace Template
             return converted;
         }
 
+        public override void LoadRemoteData(System.Action onCompleteCallback)
+        {
+            onCompleteCallback?.Invoke();
+        }
+
         private LocalisationDataStorage templateLocalisationData;
         private LocalisationDataStorage gameLocalisationData;
         private string cachedLanguageCode;

@@ -399,7 +399,7 @@ namespace Template
             if (variableMap.TryGetValue(experiment, out IVariable variable))
             {
                 variable.SetAndStoreValue(variant);
-                AnalyticsManager.LogExperiment(experiment, variant);
+                AnalyticsManager.LogExperimentLegacy(experiment, variant);
             }
         }
 

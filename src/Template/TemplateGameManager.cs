@@ -5,12 +5,12 @@ using System.Linq;
 using DG.Tweening;
 using DallaVo;
 using DallaVo.AssetManagement;
-using DallaVo.DebugManager;
+using static DallaVo.DebugManager;
 using DallaVo.Environment;
 using DallaVo.Localisation;
 using DallaVo.LocalNotifications;
 using DallaVo.NotificationManagement;
-using DallaVo.SceneManager;
+using static DallaVo.SceneManager;
 using DallaVo.Ui;
 using DallaVo.Utilities.Adverts;
 using DallaVo.Utilities.Encryption;
@@ -583,7 +583,7 @@ namespace Template
                 case AdType.VideoReward:
                     return !AdsDisabledMode;
                 case AdType.Banner:
-                    return !AdsBannersDisabledMode || !NoAdsMode;
+                    return !AdsBannersDisabledMode && !NoAdsMode;
                 default:
                     return !NoAdsMode;
             }
@@ -2696,7 +2696,7 @@ namespace Template
                                     throw new ArgumentOutOfRangeException(nameof(pageMode));
                             }
 
-                            gridList.Add(Manager.CloneListElement(this, list1));
+                            gridList.Add(Manager.CloneListElement<UiDataStorageNodeList>(this, list1));
                             pageClassMap.Add(page, productClass);
 
                             // Products
@@ -2707,7 +2707,7 @@ namespace Template
                                 {
                                     page++;
                                     count = 0;
-                                    gridList.Add(Manager.CloneListElement(this, list1));
+                                    gridList.Add(Manager.CloneListElement<UiDataStorageNodeList>(this, list1));
                                     pageClassMap.Add(page, productClass);
                                 }
 

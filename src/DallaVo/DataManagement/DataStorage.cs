@@ -12,6 +12,8 @@ namespace DallaVo.DataManagement
 
     public virtual Type AssetType { get { return typeof(DataStorageAsset); } }
 
+    public static class DataModuleExtensions { }
+
     public void Unload()
     {
       asset.Unload();

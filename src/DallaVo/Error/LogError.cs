@@ -17,7 +17,7 @@ namespace DallaVo.Error
 
     public LogError(IDebugLogType logObject, string message)
     {
-      this.logCategory = DebugLogging.GetLogCategory(logObject);
+      this.logCategory = global::DebugLogging.Debug.GetLogCategory(logObject);
       this.message = message;
     }
   }

@@ -67,10 +67,12 @@ namespace DallaVo.Hierarchy
 		public override void Awake()
 		{
 			base.Awake();
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
 		}
 
 		public override void OnDestroy()
 		{
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
 			base.OnDestroy();
 		}
 

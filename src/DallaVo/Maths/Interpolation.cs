@@ -85,14 +85,14 @@ namespace DallaVo.Maths
 
         public static Interpolation<TTime, TData> Create<TInterpolator>(TTime initialTime, TData initialData) where TInterpolator : IInterpolator<TTime, TData>
         {
-            var interpolator = TypeHelper.InvokeConstructor<TInterpolator>(initialTime, initialData);
+            var interpolator = TypeHelper.InvokeConstructor<TInterpolator>(new object[] { initialTime, initialData });
             IInterpolatorErrorCorrection<TTime, TData> errorCorrection = null;
             return new Interpolation<TTime, TData>(initialTime, initialData, interpolator, errorCorrection);
         }
 
         public static Interpolation<TTime, TData> Create<TInterpolator>(TTime initialTime, TData initialData, IInterpolatorErrorCorrection<TTime, TData> errorCorrection) where TInterpolator : IInterpolator<TTime, TData>
         {
-            var interpolator = TypeHelper.InvokeConstructor<TInterpolator>(initialTime, initialData);
+            var interpolator = TypeHelper.InvokeConstructor<TInterpolator>(new object[] { initialTime, initialData });
             return new Interpolation<TTime, TData>(initialTime, initialData, interpolator, errorCorrection);
         }
         #endregion // IInterpolation<TTime,TData> Implementation

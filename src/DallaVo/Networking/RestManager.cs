@@ -23,7 +23,7 @@ namespace DallaVo.Networking
 		{
 			var queue = new RequestQueue();
 
-			RegisterManagedObject(queue);
+			RegisterManagedObject<RestManager, RequestQueue>(queue);
 			return queue;
 		}
 
@@ -37,7 +37,7 @@ namespace DallaVo.Networking
 			case SubSystem.RestSharp:
 				var restSharpClient = new RestSharpClient(url);
 
-				RegisterManagedObject(restSharpClient);
+				RegisterManagedObject<RestManager, RestSharpClient>(restSharpClient);
 				restClient = restSharpClient;
 				restObject = restSharpClient;
 				break;
@@ -431,7 +431,7 @@ namespace DallaVo.Networking
 			{
 				string stringFormat = format.ToString();
 
-				return (DataFormat) System.Enum.Parse(typeof (DataFormat), stringFormat );
+				return (DataFormat) System.Enum.Parse(typeof (DataFormat), stringFormat, true );
 			}
 
 			private static Method ConvertMethod(RequestMethod method)
@@ -774,7 +774,7 @@ namespace DallaVo.Networking
 			}
 
 			// This provides an adapter for the user serialiser to the RestSharp serialiser interface
-			private struct RestSharpSerialiser : ISerializer, IDeserializer
+			private struct RestSharpSerialiser : ISerializer, RestSharp.Serialization.Xml.IXmlSerializer, IDeserializer
 			{
 				// Members
 

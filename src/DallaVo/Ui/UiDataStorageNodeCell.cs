@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DallaVo.DataManagement.DataStorage;
+using static DallaVo.DataManagement.DataStorage;
 using System;
 
 namespace DallaVo.Ui

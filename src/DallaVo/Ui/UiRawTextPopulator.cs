@@ -14,7 +14,7 @@ namespace DallaVo.Ui
 
 		override protected void Refresh()
 		{
-			var text = textData.Format(stringValue.Value);
+			var text = textData.Format(value.Value);
 			base.Refresh();
 			SetText(text);
 		}
@@ -23,13 +23,13 @@ namespace DallaVo.Ui
 		{
 			base.RegisterObservers();
 			this.RegisterForObservation(colourValue);
-			this.RegisterForObservation(stringValue);
+			this.RegisterForObservation(value);
 		}
 
 		override protected void UnregisterObservers()
 		{
 			this.UnregisterForObservation(colourValue);
-			this.UnregisterForObservation(stringValue);
+			this.UnregisterForObservation(value);
 			base.UnregisterObservers();
 		}
 	}

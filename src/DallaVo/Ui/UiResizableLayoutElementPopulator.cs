@@ -1,4 +1,3 @@
-using ResizableLayoutElement = global::ResizableLayoutElement;
 using Object = UnityEngine.Object;
 using SerializeField = UnityEngine.SerializeField;
 

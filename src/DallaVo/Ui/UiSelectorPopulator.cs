@@ -19,6 +19,6 @@ namespace DallaVo.Ui
 		{
 			selectorData = (UiDataStorageNodeSelector)node;
 		}
-		public abstract void Dereference(HashSet<GameObject> dereferenceGameObjectSet, HashSet<Component> componentList);
+		public virtual void Dereference(HashSet<GameObject> dereferenceGameObjectSet, HashSet<Component> componentList) { }
 	}
 }

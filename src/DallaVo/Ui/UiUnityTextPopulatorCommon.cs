@@ -49,7 +49,7 @@ namespace DallaVo.Ui
         {
             base.Initialise();
             
-            textValue = (TElementValue) Activator.CreateInstance(typeof(TElementValue), textData.text, text.text);
+            value = (TElementValue) Activator.CreateInstance(typeof(TElementValue), textData.text, text.text);
             colourValue = new ColourValue(textData.colour, text.color);
             fontValue = new FontValue(textData.font, text.font);
             fontStyle = new EnumerationValue<FontStyle>(textData.fontStyle, text.fontStyle);

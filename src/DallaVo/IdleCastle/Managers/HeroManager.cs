@@ -106,7 +106,7 @@ namespace DallaVo.IdleCastle.Managers
 			List<Weapon> weapons = weaponsManager.GetWeaponsOfFaction (Faction.Humans);
 
 			switch (slot.GetSlotType ()) {
-			case Slot.SlotType.FarAway:
+			case Slot.SlotType.FortificationHero:
 				hero.EquipWeapon (weaponsManager.GetRandomWeapon<RangedWeapon> (weaponsManager.GetRangedWeapons (weapons)));
 				hero.SetIsFixedPosition (true);
 				break;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DallaVo.IdleCastle.Enums;
+using static DallaVo.IdleCastle.Views.Weapon;
 
 namespace DallaVo.IdleCastle.Views
 {

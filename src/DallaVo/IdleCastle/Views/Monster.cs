@@ -3,10 +3,6 @@ using DG.Tweening;
 using Tweens = DG.Tweening;
 using DallaVo.IdleCastle.Managers;
 
-public interface IDamageable
-{
-    void TakeDamage(float amount);
-}
 namespace DallaVo.IdleCastle.Views
 {
     public class Monster : ArmedAgent, IDamageable

@@ -28,7 +28,7 @@ namespace DallaVo.IdleCastle.Views
         }
 
         public enum WeaponHandleType {
-            OneHanded, DoubleHanded
+            OneHandedCentered, TwoHanded, OneHandedLeftSide
         }
 
         protected Animator agentAnimatorRef;

@@ -1,5 +1,5 @@
 using System;
-using Locale = DallaVo.Utilities.Locale;
+using Locale = DallaVo.Locale;
 
 namespace DallaVo.Utilities.Adverts
 {

@@ -1,0 +1,9 @@
+using System;
+
+namespace DallaVo.DataManagement
+{
+  public class MetaDataStorageAsset : DataStorageAsset
+  {
+    public override Type BaseNodeType { get { return typeof(MetaDataStorageNode); } }
+  }
+}

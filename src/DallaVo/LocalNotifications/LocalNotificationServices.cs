@@ -1,0 +1,42 @@
+/*
+ * Stand-in for the device's local notification service (the OS scheduler is not rebuilt). It keeps
+ * what is scheduled, by identifier, with the time each is due, and reports notifications as enabled
+ * once initialised. It lives in src because the service contract names src types.
+ */
+using System;
+using System.Collections.Generic;
+
+namespace DallaVo.LocalNotifications
+{
+	internal class LocalNotificationServices : ILocalNotificationServices
+	{
+		private readonly Dictionary<int, KeyValuePair<DateTime, LocalNotification>> scheduledByIdentifier = new Dictionary<int, KeyValuePair<DateTime, LocalNotification>>();
+
+		public NotificationsEnabledState NotificationsEnabled { get; private set; }
+
+		public void Initialise(LocalNotificationManager manager, Action onComplete)
+		{
+			NotificationsEnabled = NotificationsEnabledState.Enabled;
+			onComplete?.Invoke();
+		}
+
+		public void Shutdown()
+		{
+		}
+
+		public void CancelAllLocalNotifications()
+		{
+			scheduledByIdentifier.Clear();
+		}
+
+		public void CancelLocalNotification(int notificationId)
+		{
+			scheduledByIdentifier.Remove(notificationId);
+		}
+
+		public void ScheduleLocalNotification(LocalNotification notification)
+		{
+			scheduledByIdentifier[notification.Identifier] = new KeyValuePair<DateTime, LocalNotification>(DateTime.UtcNow + notification.FireTime, notification);
+		}
+	}
+}

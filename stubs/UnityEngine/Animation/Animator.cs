@@ -1,0 +1,90 @@
+// Stands in for UnityEngine.Animator and UnityEngine.RuntimeAnimatorController: no state machine runs;
+// parameters, triggers and the states played are recorded (and read back by the getters) so hosts and
+// tests can see what the game asked for.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        public RuntimeAnimatorController() { }
+    }
+
+    public class Animator : Behaviour
+    {
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+        static uint[] crcTable;
+
+        readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+        readonly HashSet<int> triggers = new HashSet<int>();
+
+        /// <summary>Names of the triggers set and of the states played, in order (stand-in records for hosts and tests).</summary>
+        public readonly List<string> TriggersSet = new List<string>();
+        public readonly List<string> StatesPlayed = new List<string>();
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        /// <summary>Normalized time of the state last played, advanced by Update.</summary>
+        public float PlayedStateTime { get; private set; }
+
+        /// <summary>CRC-32 of the UTF-8 name, giving every name a stable id.</summary>
+        public static int StringToHash(string name)
+        {
+            if (crcTable == null)
+            {
+                var t = new uint[256];
+                for (uint n = 0; n < 256; n++)
+                {
+                    uint c = n;
+                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                    t[n] = c;
+                }
+                crcTable = t;
+            }
+            uint crc = 0xFFFFFFFFu;
+            foreach (var b in Encoding.UTF8.GetBytes(name ?? "")) crc = crcTable[(crc ^ b) & 0xFF] ^ (crc >> 8);
+            int id = (int)(crc ^ 0xFFFFFFFFu);
+            lock (names) names[id] = name;
+            return id;
+        }
+
+        static string NameOf(int id) { lock (names) return names.TryGetValue(id, out var n) ? n : id.ToString(); }
+
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+        public void SetTrigger(int id) { triggers.Add(id); TriggersSet.Add(NameOf(id)); }
+        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
+        public void ResetTrigger(int id) { triggers.Remove(id); }
+
+        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+        public void SetBool(int id, bool value) { parameters[id] = value; }
+        /// <summary>A trigger reads as true while it is set, as trigger parameters do in Unity.</summary>
+        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+        public bool GetBool(int id) { return triggers.Contains(id) || (parameters.TryGetValue(id, out var v) && v is bool b && b); }
+
+        public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+        public void SetFloat(int id, float value) { parameters[id] = value; }
+        public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+        public float GetFloat(int id) { return parameters.TryGetValue(id, out var v) && v is float f ? f : 0f; }
+
+        public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+        public void SetInteger(int id, int value) { parameters[id] = value; }
+        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+        public int GetInteger(int id) { return parameters.TryGetValue(id, out var v) && v is int i ? i : 0; }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            Play(StringToHash(stateName), layer, normalizedTime);
+        }
+
+        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            StatesPlayed.Add(NameOf(stateNameHash));
+            PlayedStateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+        }
+
+        /// <summary>Advances the played state's time by deltaTime times speed (states have no length here, so one second is one cycle).</summary>
+        public void Update(float deltaTime) { PlayedStateTime += deltaTime * speed; }
+    }
+}

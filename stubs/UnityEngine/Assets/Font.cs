@@ -1,0 +1,9 @@
+// Stands in for UnityEngine.Font: a font asset known by name; no glyphs are rasterised.
+namespace UnityEngine
+{
+    public sealed class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+    }
+}

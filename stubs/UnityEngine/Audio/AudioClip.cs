@@ -1,0 +1,19 @@
+// Stands in for UnityEngine.AudioClip: a sound asset with its sample count, channels and frequency (and
+// so its length); there is no sample data and nothing is heard.
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        AudioClip() { }
+
+        public int samples { get; private set; }
+        public int channels { get; private set; }
+        public int frequency { get; private set; }
+        public float length { get { return frequency > 0 ? (float)samples / frequency : 0f; } }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+        }
+    }
+}

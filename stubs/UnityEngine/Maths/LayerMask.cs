@@ -1,0 +1,33 @@
+// Stand-in for UnityEngine.LayerMask: a 32-bit layer mask and the project's 32 layer names (Unity's builtin
+// layers, then the names the game asks for from layer 8 on).
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct LayerMask
+    {
+        static readonly string[] names =
+        {
+            "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
+            "RenderTexture", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "",
+        };
+
+        int m_Mask;
+
+        public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+        public static implicit operator int(LayerMask mask) => mask.m_Mask;
+        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
+
+        public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(names, layerName);
+        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] : "";
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int mask = 0;
+            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) mask |= 1 << l; }
+            return mask;
+        }
+    }
+}

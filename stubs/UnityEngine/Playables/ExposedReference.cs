@@ -1,0 +1,61 @@
+// Stands in for UnityEngine.PropertyName, UnityEngine.ExposedReference<T>, UnityEngine.IExposedPropertyTable
+// and UnityEngine.Playables.PlayableDirector: an exposed reference names an object that a resolver table
+// (a director, set on a graph with SetResolver) maps to a scene object.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Playables;
+
+namespace UnityEngine
+{
+    public struct PropertyName : IEquatable<PropertyName>
+    {
+        readonly string text;
+        public PropertyName(string name) { text = name ?? ""; }
+
+        public static bool IsNullOrEmpty(PropertyName prop) { return string.IsNullOrEmpty(prop.text); }
+        public static implicit operator PropertyName(string name) { return new PropertyName(name); }
+        public static bool operator ==(PropertyName a, PropertyName b) { return a.Equals(b); }
+        public static bool operator !=(PropertyName a, PropertyName b) { return !a.Equals(b); }
+        public bool Equals(PropertyName other) { return (text ?? "") == (other.text ?? ""); }
+        public override bool Equals(object other) { return other is PropertyName p && Equals(p); }
+        public override int GetHashCode() { return (text ?? "").GetHashCode(); }
+        public override string ToString() { return text ?? ""; }
+    }
+
+    public interface IExposedPropertyTable
+    {
+        void SetReferenceValue(PropertyName id, Object value);
+        Object GetReferenceValue(PropertyName id, out bool idValid);
+        void ClearReferenceValue(PropertyName id);
+    }
+
+    [Serializable]
+    public struct ExposedReference<T> where T : Object
+    {
+        public PropertyName exposedName;
+        public Object defaultValue;
+
+        /// <summary>The object the resolver holds under exposedName, else defaultValue.</summary>
+        public T Resolve(IExposedPropertyTable resolver)
+        {
+            if (resolver != null)
+            {
+                var v = resolver.GetReferenceValue(exposedName, out bool valid);
+                if (valid) return v as T;
+            }
+            return defaultValue as T;
+        }
+    }
+}
+
+namespace UnityEngine.Playables
+{
+    public class PlayableDirector : Behaviour, IExposedPropertyTable
+    {
+        readonly Dictionary<PropertyName, Object> references = new Dictionary<PropertyName, Object>();
+
+        public void SetReferenceValue(PropertyName id, Object value) { references[id] = value; }
+        public Object GetReferenceValue(PropertyName id, out bool idValid) { idValid = references.TryGetValue(id, out var v); return v; }
+        public void ClearReferenceValue(PropertyName id) { references.Remove(id); }
+    }
+}
