@@ -54,7 +54,7 @@ namespace Template
     /// </summary>
     public class UiDataStorageNodeTimer : UiDataStorageNodeRawText
     {
-        public IntegerValue endTime;
+        public IntegerValue endTime = new IntegerValue();
 
         public int EndTime { set { endTime.Value = value; } }
 

@@ -33,17 +33,11 @@ namespace UnityEngine.EventSystems
                     if (newEnterTarget.transform.IsChildOf(t)) common = t;
             if (old != null)
                 for (var t = old.transform; t != null && t != common; t = t.parent)
-                {
                     ExecuteEvents.Execute(t.gameObject, currentPointerData, ExecuteEvents.pointerExitHandler);
-                    currentPointerData.hovered.Remove(t.gameObject);
-                }
             currentPointerData.pointerEnter = newEnterTarget;
             if (newEnterTarget != null)
                 for (var t = newEnterTarget.transform; t != null && t != common; t = t.parent)
-                {
                     ExecuteEvents.Execute(t.gameObject, currentPointerData, ExecuteEvents.pointerEnterHandler);
-                    currentPointerData.hovered.Add(t.gameObject);
-                }
         }
     }
 
@@ -73,7 +67,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Updates the pointer's position and delta and raycasts it into the UI.</summary>
         protected void UpdatePointer(PointerEventData data, Vector2 position, bool created)
         {
-            data.Reset();
             data.delta = created ? Vector2.zero : position - data.position;
             data.position = position;
             data.button = PointerEventData.InputButton.Left;
@@ -114,7 +107,6 @@ namespace UnityEngine.EventSystems
                 ExecuteEvents.Execute(pointerEvent.pointerPress, pointerEvent, ExecuteEvents.pointerUpHandler);
                 pointerEvent.eligibleForClick = false;
                 pointerEvent.pointerPress = null;
-                pointerEvent.rawPointerPress = null;
             }
             ExecuteEvents.Execute(pointerEvent.pointerDrag, pointerEvent, ExecuteEvents.dragHandler);
         }
@@ -131,12 +123,10 @@ namespace UnityEngine.EventSystems
                 data.dragging = false;
                 data.useDragThreshold = true;
                 data.pressPosition = data.position;
-                data.pointerPressRaycast = data.pointerCurrentRaycast;
                 HandlePointerExitAndEnter(data, target);
                 var pressTarget = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
                 if (pressTarget == null) pressTarget = ExecuteEvents.GetEventHandler<IPointerClickHandler>(target);
                 data.pointerPress = pressTarget;
-                data.rawPointerPress = target;
                 data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(target);
                 if (data.pointerDrag != null) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.initializePotentialDrag);
             }
@@ -149,7 +139,6 @@ namespace UnityEngine.EventSystems
                     ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
                 data.pointerDrag = null;
                 data.dragging = false;
             }

@@ -55,9 +55,7 @@ namespace UnityEngine.UI
                     module = this,
                     index = resultAppendList.Count,
                     depth = i,
-                    sortingOrder = c.sortingOrder,
-                    screenPosition = eventData.position,
-                    worldPosition = g.transform.position
+                    sortingOrder = c.sortingOrder
                 });
             }
         }

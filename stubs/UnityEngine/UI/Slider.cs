@@ -30,7 +30,7 @@ namespace UnityEngine.UI
 
         protected virtual void Set(float input, bool sendCallback = true)
         {
-            float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
