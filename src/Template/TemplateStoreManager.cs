@@ -287,7 +287,6 @@ namespace Template
         {
             get
             {
-                ProductClass result = ProductClass.Basic;
                 foreach (ProductClass productClass in Enum.GetValues(typeof(ProductClass)))
                 {
                     if (IsCombined(productClass))
@@ -295,7 +294,7 @@ namespace Template
                         return productClass;
                     }
                 }
-                return result;
+                return ProductClass.Basic;
             }
         }
 
