@@ -72,7 +72,7 @@ namespace DG.Tweening
                 deltaTime = delayElapsed - delay;
             }
             elapsed += deltaTime;
-            if (elapsed >= duration) Kill(true);
+            if (elapsed >= duration) Stop(true);
             else Apply(elapsed / duration);
         }
 
@@ -82,7 +82,7 @@ namespace DG.Tweening
             apply(Evaluate(ease, position));
         }
 
-        internal void Kill(bool complete)
+        internal void Stop(bool complete)
         {
             if (!active) return;
             if (complete && !(hasTarget && target == null))
@@ -142,7 +142,7 @@ namespace DG.Tweening
         /// <summary>Stops the tween; with <paramref name="complete"/> it first jumps to its end and runs OnComplete.</summary>
         public static void Kill(this Tween t, bool complete = false)
         {
-            if (t != null) t.Kill(complete);
+            if (t != null) t.Stop(complete);
         }
     }
 

@@ -2,12 +2,11 @@
 // added, played, stopped and timed against Time.time as in Unity, and every clip played is recorded
 // (PlayedClips); the clips' curves are not applied to objects.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         AnimationClip defaultClip;
         List<AnimationClip> clips = new List<AnimationClip>();
@@ -16,9 +15,6 @@ namespace UnityEngine
 
         /// <summary>Names of the clips played, in order (stand-in record for hosts and tests).</summary>
         public readonly List<string> PlayedClips = new List<string>();
-
-        public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
 
         public AnimationClip clip
         {
@@ -32,18 +28,17 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var s in AllStates()) if (s.IsRunning) return true;
+                if (!enabled) return false;
+                foreach (var s in AllStates()) if (s.enabled) return true;
                 return false;
             }
         }
 
-        public bool IsPlaying(string name) { var s = GetState(name); return s != null && s.IsRunning; }
-
         public bool Play() { return Play(PlayMode.StopSameLayer); }
         public bool Play(PlayMode mode) { return defaultClip != null && Play(defaultClip.name, mode); }
-        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
 
-        public bool Play(string animation, PlayMode mode)
+        /// <summary>Stops the other states (all states share one layer here, so both modes stop them all).</summary>
+        public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
         {
             var state = GetState(animation);
             if (state == null)
@@ -51,16 +46,14 @@ namespace UnityEngine
                 Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
                 return false;
             }
-            foreach (var s in AllStates())
-                if (s != state && (mode == PlayMode.StopAll || s.layer == state.layer)) s.Stop();
+            foreach (var s in AllStates()) if (s != state) s.Stop();
             // A state that is already playing goes on without rewinding, as in Unity.
-            if (!state.enabled) state.enabled = true;
+            state.enabled = true;
             PlayedClips.Add(animation);
             return true;
         }
 
         public void Stop() { foreach (var s in AllStates()) s.Stop(); }
-        public void Stop(string name) { var s = GetState(name); if (s != null) s.Stop(); }
 
         /// <summary>Samples the states at their current times; curves are not applied here, so this changes nothing.</summary>
         public void Sample() { }
@@ -70,15 +63,10 @@ namespace UnityEngine
             if (clip == null) throw new NullReferenceException("clip");
             AllStates();
             int i = clipNames.IndexOf(newName);
-            if (i >= 0) { clips[i] = clip; clipNames[i] = newName; }
+            if (i >= 0) clips[i] = clip;
             else { clips.Add(clip); clipNames.Add(newName); }
-            states[newName] = new AnimationState(this, clip, newName);
+            states[newName] = new AnimationState(clip, newName);
         }
-
-        public AnimationClip GetClip(string name) { var s = GetState(name); return s != null ? s.clip : null; }
-        public int GetClipCount() { return clips.Count; }
-
-        public IEnumerator GetEnumerator() { return AllStates().GetEnumerator(); }
 
         AnimationState GetState(string name)
         {
@@ -90,41 +78,46 @@ namespace UnityEngine
         List<AnimationState> AllStates()
         {
             for (int i = 0; i < clips.Count; i++)
-                if (clips[i] != null && !states.ContainsKey(clipNames[i])) states[clipNames[i]] = new AnimationState(this, clips[i], clipNames[i]);
+                if (clips[i] != null && !states.ContainsKey(clipNames[i])) states[clipNames[i]] = new AnimationState(clips[i], clipNames[i]);
             return new List<AnimationState>(states.Values);
         }
     }
 
     public sealed class AnimationState
     {
-        readonly Animation owner;
         bool playing;
         float baseTime, startedAt;
 
-        internal AnimationState(Animation owner, AnimationClip clip, string name)
-        {
-            this.owner = owner; this.clip = clip; this.name = name;
-            wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : owner.wrapMode;
-        }
+        internal AnimationState(AnimationClip clip, string name) { this.clip = clip; this.name = name; weight = 1f; }
 
         public AnimationClip clip { get; }
-        public string name { get; set; }
-        public int layer { get; set; }
-        public float speed { get; set; } = 1f;
-        public float weight { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
+        public string name { get; }
+        public float weight { get; set; }
         public float length { get { return clip.length; } }
 
+        /// <summary>Whether the state plays; a state that does not loop stops and rewinds at its end, as in Unity.</summary>
         public bool enabled
         {
-            get { Settle(); return playing; }
-            set { if (value) { if (!playing) { baseTime = time; startedAt = Time.time; playing = true; } } else { baseTime = time; playing = false; } }
+            get
+            {
+                var w = clip.wrapMode;
+                bool loops = w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever;
+                if (playing && !loops && baseTime + Time.time - startedAt >= length) { playing = false; baseTime = 0f; }
+                return playing;
+            }
+            set
+            {
+                if (value == enabled) return;
+                baseTime = time;
+                startedAt = Time.time;
+                playing = value;
+            }
         }
 
-        /// <summary>Time in seconds; while the state plays it advances with Time.time times speed.</summary>
+        /// <summary>Seconds into the clip; while the state plays it advances with Time.time.</summary>
         public float time
         {
-            get { Settle(); return playing ? baseTime + (Time.time - startedAt) * speed : baseTime; }
+            get { return enabled ? baseTime + Time.time - startedAt : baseTime; }
             set { baseTime = value; startedAt = Time.time; }
         }
 
@@ -133,18 +126,6 @@ namespace UnityEngine
             get { return length > 0f ? time / length : 0f; }
             set { time = value * length; }
         }
-
-        /// <summary>A state that plays once stops and rewinds when it reaches its end, as in Unity.</summary>
-        void Settle()
-        {
-            if (!playing || Loops) return;
-            float t = baseTime + (Time.time - startedAt) * speed;
-            if ((speed >= 0f && t >= length) || (speed < 0f && t <= 0f)) { playing = false; baseTime = 0f; }
-        }
-
-        bool Loops { get { return wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever; } }
-
-        internal bool IsRunning { get { return owner.enabled && enabled; } }
 
         internal void Stop() { playing = false; baseTime = 0f; }
     }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public AnimationClip() { }
 
         public WrapMode wrapMode { get; set; }
-        public float frameRate { get; set; } = 60f;
 
         /// <summary>Seconds, from zero to the last key of any curve.</summary>
         public float length
@@ -30,6 +29,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Adds a curve for a property; the curve sets the clip's length but is not applied to objects.</summary>
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve) { curves.Add(curve); }
     }
 }

@@ -25,9 +25,6 @@ namespace UnityEngine
         public readonly List<string> StatesPlayed = new List<string>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
-        /// <summary>Normalized time of the state last played, advanced by Update.</summary>
-        public float PlayedStateTime { get; private set; }
 
         /// <summary>CRC-32 of the UTF-8 name, giving every name a stable id.</summary>
         public static int StringToHash(string name)
@@ -81,10 +78,9 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             StatesPlayed.Add(NameOf(stateNameHash));
-            PlayedStateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
         }
 
-        /// <summary>Advances the played state's time by deltaTime times speed (states have no length here, so one second is one cycle).</summary>
-        public void Update(float deltaTime) { PlayedStateTime += deltaTime * speed; }
+        /// <summary>Evaluates the animator by deltaTime; there is no state machine here, so nothing changes.</summary>
+        public void Update(float deltaTime) { }
     }
 }

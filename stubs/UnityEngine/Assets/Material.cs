@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         // Two lists rather than a dictionary, so that Instantiate copies them as it copies serialized data.
         List<string> keys = new List<string>();
-        List<object> values = new List<object>();
+        List<float> values = new List<float>();
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source)
@@ -21,20 +21,13 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
-        public bool HasProperty(string name) { return keys.IndexOf(name) >= 0; }
-        public void SetFloat(string name, float value) { Set(name, value); }
-        public float GetFloat(string name) { return Get(name) is float f ? f : 0f; }
-        public void SetColor(string name, Color value) { Set(name, value); }
-        public Color GetColor(string name) { return Get(name) is Color c ? c : new Color(0f, 0f, 0f, 0f); }
-
-        void Set(string name, object value)
+        public void SetFloat(string name, float value)
         {
             int i = keys.IndexOf(name);
             if (i < 0) { keys.Add(name); values.Add(value); } else values[i] = value;
         }
-        object Get(string name) { int i = keys.IndexOf(name); return i < 0 ? null : values[i]; }
+
+        public float GetFloat(string name) { int i = keys.IndexOf(name); return i < 0 ? 0f : values[i]; }
     }
 
     public sealed class Shader : Object

@@ -27,7 +27,6 @@ namespace UnityEngine
                 tris = (int[])t.Clone();
             }
         }
-        public int vertexCount { get { return verts.Length; } }
         public Bounds bounds { get; set; }
 
         public void Clear()

@@ -26,7 +26,7 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(Flags))
                 {
                     if (f.IsNotSerialized || f.IsLiteral || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if (engine ? !f.IsInitOnly : (f.IsPublic || f.IsDefined(typeof(SerializeField), false) || f.IsDefined(typeof(SerializeReference), false)) && !f.IsInitOnly)
+                    if (engine ? !f.IsInitOnly : (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsInitOnly)
                         list.Add(f);
                 }
             cache[(type, copying)] = list;

@@ -95,7 +95,6 @@ namespace UnityEngine
             bundles.Add(assetBundleName); hashes.Add(hash); dependencies.Add(directDependencies ?? new string[0]);
         }
 
-        public string[] GetAllAssetBundles() { return bundles.ToArray(); }
         public Hash128 GetAssetBundleHash(string assetBundleName) { int i = bundles.IndexOf(assetBundleName); return i < 0 ? default(Hash128) : hashes[i]; }
         public string[] GetDirectDependencies(string assetBundleName) { int i = bundles.IndexOf(assetBundleName); return i < 0 ? new string[0] : (string[])dependencies[i].Clone(); }
 

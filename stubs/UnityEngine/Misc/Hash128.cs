@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         ulong hi, lo;
 
-        public bool isValid { get { return hi != 0 || lo != 0; } }
-
         /// <summary>Reads up to 32 hex digits (missing ones count as 0); other characters end the value.</summary>
         public static Hash128 Parse(string hashString)
         {
@@ -28,7 +26,5 @@ namespace UnityEngine
         public bool Equals(Hash128 other) { return hi == other.hi && lo == other.lo; }
         public override bool Equals(object obj) { return obj is Hash128 h && Equals(h); }
         public override int GetHashCode() { return (hi ^ lo).GetHashCode(); }
-        public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-        public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
     }
 }

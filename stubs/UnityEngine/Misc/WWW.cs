@@ -4,7 +4,6 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -22,13 +21,11 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             download = Task.Run(() => Fetch(url, abort.Token));
         }
 
         WWW(string url, AssetBundle bundle)
         {
-            this.url = url;
             this.bundle = bundle;
             if (bundle == null) failure = "Cannot load asset bundle from " + url + ": not found";
         }
@@ -46,7 +43,6 @@ namespace UnityEngine
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url, AssetBundle.Serve(url)); }
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc = 0) { return new WWW(url, AssetBundle.Serve(url)); }
 
-        public string url { get; }
         public bool isDone { get { return download == null || download.IsCompleted; } }
         public override bool keepWaiting { get { return !isDone; } }
 
@@ -62,7 +58,6 @@ namespace UnityEngine
         }
 
         public byte[] bytes { get { return isDone && error == null && download != null ? download.Result : new byte[0]; } }
-        public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public AssetBundle assetBundle { get { return bundle; } }
 
         /// <summary>A texture of the downloaded image's size (its pixels are not decoded).</summary>

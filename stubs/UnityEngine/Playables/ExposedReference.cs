@@ -12,7 +12,6 @@ namespace UnityEngine
         readonly string text;
         public PropertyName(string name) { text = name ?? ""; }
 
-        public static bool IsNullOrEmpty(PropertyName prop) { return string.IsNullOrEmpty(prop.text); }
         public static implicit operator PropertyName(string name) { return new PropertyName(name); }
         public static bool operator ==(PropertyName a, PropertyName b) { return a.Equals(b); }
         public static bool operator !=(PropertyName a, PropertyName b) { return !a.Equals(b); }
