@@ -58,6 +58,19 @@ namespace MetaGame
             ProfileManager = new ProfileManager(tuning);
         }
 
+        /// <summary>
+        /// Activates the adverts once; after the player's consent answer they are requested.
+        /// </summary>
+        protected override void OnActivate(bool firstActivation)
+        {
+            base.OnActivate(firstActivation);
+
+            if (firstActivation && InitialiseAdvertManager(RequestAllAds))
+            {
+                AdvertManager.RequestConsent();
+            }
+        }
+
         public override void OnApplicationQuit()
         {
             ProfileManager?.OnApplicationQuit();

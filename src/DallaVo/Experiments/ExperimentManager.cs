@@ -15,26 +15,14 @@ namespace DallaVo.Experiments
         /// <summary>
         /// The remote-config service: it answers with the variant assigned to each experiment.
         /// </summary>
-        private interface IRemoteConfigService
+        internal interface IRemoteConfigService
         {
             void Fetch(Action<IDictionary<string, string>> onFetched);
-        }
-
-        /// <summary>
-        /// Stand-in for the remote-config service (not rebuilt): it assigns no variants, so every
-        /// experiment variable keeps its default.
-        /// </summary>
-        private class DefaultsRemoteConfigService : IRemoteConfigService
-        {
-            public void Fetch(Action<IDictionary<string, string>> onFetched)
-            {
-                onFetched(new Dictionary<string, string>());
-            }
         }
         #endregion
 
         #region Members
-        private readonly IRemoteConfigService remoteConfigService = new DefaultsRemoteConfigService();
+        private readonly IRemoteConfigService remoteConfigService = new RemoteConfigService();
         #endregion
 
         #region Methods

@@ -1,3 +1,4 @@
+using System;
 using DallaVo.AudioManagement;
 
 namespace DallaVo.Ui
@@ -10,6 +11,9 @@ namespace DallaVo.Ui
 		public AudioClipProperties audioClipProperties;
 	}
 
+	/// <summary>
+	/// A bounce played on an element; the component playing it reports the end through BounceFinished.
+	/// </summary>
 	public class UiDataStorageNodeBounce : UiDataStorageNode
 	{
 		public enum Animation
@@ -19,5 +23,12 @@ namespace DallaVo.Ui
 		}
 
 		public EnumerationValue<Animation> animation;
+
+		public event Action finishedAction;
+
+		public void BounceFinished()
+		{
+			finishedAction?.Invoke();
+		}
 	}
 }

@@ -5,7 +5,7 @@ namespace DallaVo.Ui
 {
 	/// <summary>
 	/// The screen rectangle of a ui element; the transform populators showing the node register as its
-	/// instances, and another element's rectangle can be taken over.
+	/// instances, and another element's rectangle can be taken over (until unfollowed).
 	/// </summary>
 	public class UiDataStorageNodeTransform : UiDataStorageNode
 	{
@@ -38,6 +38,11 @@ namespace DallaVo.Ui
 			{
 				screenRectangle.Value = otherElement.FirstInstanceRectangle;
 			}
+		}
+
+		public void UnfollowOtherElement()
+		{
+			screenRectangle.Unset();
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly List<Touch> touchList = new List<Touch>();
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), pressed = new HashSet<KeyCode>();
         static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
 
         static Input()
@@ -28,7 +28,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => pressed.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => released.Contains(key);
 
         #region Host feeding
 
@@ -57,7 +56,7 @@ namespace UnityEngine
         /// <summary>Host: releases a key.</summary>
         public static void ReleaseKey(KeyCode key)
         {
-            if (held.Remove(key)) released.Add(key);
+            held.Remove(key);
         }
 
         #endregion
@@ -65,14 +64,12 @@ namespace UnityEngine
         static void EndFrame()
         {
             pressed.Clear();
-            released.Clear();
             for (int i = 0; i < 3; i++) mouseDown[i] = mouseUp[i] = false;
             touchList.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < touchList.Count; i++)
             {
                 Touch t = touchList[i];
                 t.phase = TouchPhase.Stationary;
-                t.deltaPosition = Vector2.zero;
                 touchList[i] = t;
             }
         }

@@ -58,11 +58,5 @@ namespace UnityEngine
                 orientationValue = value;
             }
         }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
     }
 }

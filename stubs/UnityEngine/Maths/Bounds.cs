@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         public void Encapsulate(Bounds bounds) { Encapsulate(bounds.min); Encapsulate(bounds.max); }
-        public void Expand(float amount) { m_Extents += new Vector3(amount, amount, amount) * 0.5f; }
 
         public bool Contains(Vector3 p)
         {
@@ -35,7 +34,6 @@ namespace UnityEngine
         }
 
         public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
-        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
 
         /// <summary>Slab test; distance is where the ray enters the box (0 when it starts inside).</summary>
         public bool IntersectRay(Ray ray, out float distance)
@@ -58,8 +56,6 @@ namespace UnityEngine
             distance = Math.Max(tmin, 0f);
             return true;
         }
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
 
 
         public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;

@@ -35,8 +35,6 @@ namespace UnityEngine
             return transform.TransformPoint(local.ClosestPoint(transform.InverseTransformPoint(position)));
         }
 
-        public Vector3 ClosestPointOnBounds(Vector3 position) => bounds.ClosestPoint(position);
-
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);

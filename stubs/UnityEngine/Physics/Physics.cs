@@ -133,7 +133,7 @@ namespace UnityEngine
 
         static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 lo, Vector3 hi, Vector3 relativeVelocity)
         {
-            var contact = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other, separation = -Math.Min(hi.x - lo.x, Math.Min(hi.y - lo.y, hi.z - lo.z)) };
+            var contact = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other };
             return new Collision { collider = other, relativeVelocity = relativeVelocity, contacts = new[] { contact } };
         }
 

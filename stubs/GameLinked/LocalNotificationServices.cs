@@ -1,8 +1,7 @@
-/*
- * Stand-in for the device's local notification service (the OS scheduler is not rebuilt). It keeps
- * what is scheduled, by identifier, with the time each is due, and reports notifications as enabled
- * once initialised. It lives in src because the service contract names src types.
- */
+// Stands in for the device's local notification service (the OS scheduler is not rebuilt) behind
+// ILocalNotificationServices: it keeps what is scheduled, by identifier, with the time each is due, and
+// reports notifications as enabled once initialised. Compiled with the game assembly, as it implements
+// the game's own interface.
 using System;
 using System.Collections.Generic;
 
