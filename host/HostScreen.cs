@@ -77,6 +77,8 @@ namespace Host
             {
                 if (node.GetType().GetProperty("AssignedText", Public) != null && (bool)Get(node, "Assigned"))
                     parts.Add("text=" + Format(Get(node, "AssignedText")));
+                if (node.GetType().GetProperty("TargetValue", Public) != null)
+                    parts.Add("counting to " + Format(Get(node, "TargetValue")));
                 if (node.GetType().GetProperty("CurrentStateString", Public) != null)
                     parts.Add("state=" + Get(node, "CurrentStateString"));
             }
@@ -85,7 +87,7 @@ namespace Host
             {
                 var value = f.GetValue(node);
                 if (value == null || value.GetType().GetInterface("IDataValue") == null || !(bool)Get(value, "Assigned")) continue;
-                if (f.Name == "pressEnabled") continue;
+                if (f.Name == "pressEnabled" || f.Name == "text" && parts.Count > 0) continue;
                 object v = Get(value, "Value");
                 if (v is UnityEngine.Object || v is Color || v is Enum && f.Name != "animation") continue;
                 parts.Add(f.Name + "=" + Format(v));
@@ -108,8 +110,17 @@ namespace Host
             {
                 var go = panel.Key.gameObject;
                 sb.AppendLine("-- panel " + go.scene.name + (go.activeInHierarchy ? "" : " (hidden)"));
+                // A list's element and its parts are the prototypes cells are cloned from: not on the screen.
+                var prototypes = new HashSet<object>();
+                foreach (var node in panel.Value)
+                    if (Get(node, "element") is object element)
+                    {
+                        prototypes.Add(element);
+                        if (Get(element, "components") is IEnumerable parts) foreach (var part in parts) prototypes.Add(part);
+                    }
                 foreach (var node in panel.Value)
                 {
+                    if (prototypes.Contains(node)) continue;
                     string text = Describe(node);
                     if (text != null) sb.AppendLine("   " + NodeName(node) + ": " + text);
                 }

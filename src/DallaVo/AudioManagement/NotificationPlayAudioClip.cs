@@ -1,7 +1,8 @@
+using DallaVo.AudioManagement;
 using DallaVo.NotificationManagement;
 using UnityEngine;
 
-namespace DallaVo.AudioManagement
+namespace DallaVo
 {
 	/// <summary>
 	/// Asks the AudioManager to play a clip under a parent object after a delay.

@@ -111,8 +111,8 @@ namespace UnityEngine
                 Vector3 lo = Vector3.Max(ba.min, bb.min), hi = Vector3.Min(ba.max, bb.max);
                 Vector3 point = (lo + hi) * 0.5f, normal = ContactNormal(ba, bb, hi - lo);
                 Vector3 va = Velocity(a), vb = Velocity(b);
-                Send(a, "OnCollisionEnter", MakeCollision(a, b, point, normal, lo, hi, vb - va));
-                Send(b, "OnCollisionEnter", MakeCollision(b, a, point, -normal, lo, hi, va - vb));
+                Send(a, "OnCollisionEnter", MakeCollision(a, b, point, normal, vb - va));
+                Send(b, "OnCollisionEnter", MakeCollision(b, a, point, -normal, va - vb));
             }
         }
 
@@ -131,7 +131,7 @@ namespace UnityEngine
             return n;
         }
 
-        static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 lo, Vector3 hi, Vector3 relativeVelocity)
+        static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal, Vector3 relativeVelocity)
         {
             var contact = new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other };
             return new Collision { collider = other, relativeVelocity = relativeVelocity, contacts = new[] { contact } };

@@ -40,18 +40,18 @@ namespace DallaVo.Collections.Generic
         }
 
         /// <summary>
-        /// Runs the change now when not acquired, otherwise queues it. Returns true when it ran.
+        /// Runs the change now when not acquired, otherwise queues it.
         /// </summary>
-        public bool Apply(Action change)
+        public void Apply(Action change)
         {
             if (acquireCount == 0)
             {
                 change();
-                return true;
             }
-
-            pendingChanges.Add(change);
-            return false;
+            else
+            {
+                pendingChanges.Add(change);
+            }
         }
 
         /// <summary>

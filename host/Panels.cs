@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DallaVo.DataManagement;
+using DallaVo.Ui;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Host
+{
+    /// <summary>
+    /// The UI panel scenes in their plainest working form: a root with the UiPanel, its event system and
+    /// canvas, and a UiDataStorage whose asset holds the panel's node (a UiDataStorageNodePanel) and one
+    /// node for each node field it names (identifier = field name). Lists get a cell element holding the
+    /// panel's prototype nodes (the fields named with the cell prefix). Nothing draws them: show prints them.
+    /// </summary>
+    public static class Panels
+    {
+        const int MaxDepth = 3;
+
+        /// <summary>Registers the scene <paramref name="sceneName"/> holding a panel of <paramref name="panelType"/>.</summary>
+        public static void Register(string sceneName, Type panelType, string cellPrefix = null, Action<UiDataStorageNode> configure = null)
+        {
+            Engine.RegisterScene(sceneName, () =>
+            {
+                var nodes = new List<DataStorageNode>();
+                var panel = (UiDataStorageNode)MakeNode(panelType, panelType.Name, nodes, MaxDepth);
+                Fill(panel, "", nodes, 0);
+                if (cellPrefix != null)
+                    foreach (var node in nodes.ToArray())
+                        if (node is UiDataStorageNodeList list && list.element == null)
+                        {
+                            var cell = (UiDataStorageNodeCell)MakeNode(typeof(UiDataStorageNodeCell), list.identifier + ".cell", nodes, MaxDepth);
+                            cell.components = nodes.FindAll(n => n is UiDataStorageNode u && u.identifier.StartsWith(cellPrefix)).ConvertAll(n => (UiDataStorageNode)n).ToArray();
+                            list.element = cell;
+                        }
+                configure?.Invoke(panel);
+
+                var root = Build.Obj(sceneName);
+                var eventSystem = Build.Obj("EventSystem", root.transform);
+                var canvas = Build.Add<Canvas>(Build.Obj("Canvas", root.transform));
+                var storage = Build.Add<UiDataStorage>(root, "asset", GameData.Asset<UiDataStorageAsset>(nodes));
+                Build.Add<UiPanel>(root, "dataStorage", storage, "eventSystem", Build.Add<EventSystem>(eventSystem),
+                    "canvases", new[] { canvas });
+            });
+        }
+
+        static ScriptableObject MakeNode(Type type, string identifier, List<DataStorageNode> nodes, int depth)
+        {
+            var node = (UiDataStorageNode)ScriptableObject.CreateInstance(type);
+            node.name = identifier;
+            node.identifier = identifier;
+            nodes.Add(node);
+            if (depth < MaxDepth) Fill(node, identifier + ".", nodes, depth + 1);
+            return node;
+        }
+
+        /// <summary>Gives every public node field (and node fields of [Serializable] groups) of <paramref name="holder"/> a node.</summary>
+        static void Fill(object holder, string prefix, List<DataStorageNode> nodes, int depth)
+        {
+            bool isPanel = holder is UiDataStorageNodePanel || !(holder is UiDataStorageNode);
+            foreach (var f in holder.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                var type = f.FieldType;
+                if (f.GetValue(holder) != null && !type.IsClass) continue;
+                if (typeof(UiDataStorageNode).IsAssignableFrom(type))
+                {
+                    if (type.IsAbstract || f.GetValue(holder) != null || f.Name == "order") continue;
+                    // A panel's nodes are named by their field; a node's own parts by node and field.
+                    f.SetValue(holder, MakeNode(type, prefix + f.Name, nodes, depth));
+                }
+                else if (isPanel && type.IsClass && !type.IsArray && type != typeof(string) && !typeof(UnityEngine.Object).IsAssignableFrom(type)
+                    && type.IsDefined(typeof(SerializableAttribute), false) && depth < MaxDepth)
+                {
+                    var group = f.GetValue(holder) ?? Activator.CreateInstance(type);
+                    f.SetValue(holder, group);
+                    Fill(group, prefix + f.Name + ".", nodes, depth + 1);
+                }
+            }
+        }
+    }
+}

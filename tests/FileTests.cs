@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Text;
+using System.Threading;
+using DallaVo;
+using DallaVo.Hierarchy;
+using DallaVo.Io;
+using DallaVo.Io.Path;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>FileManager: text and JSON written and read off the main thread, answered on it through the execution queue.</summary>
+    public class FileTests
+    {
+        private class FileInitialiser : Initialiser
+        {
+            public FileManager Files;
+            protected override void OnInitialise()
+            {
+                base.OnInitialise();
+                Files = AcquireManager<FileManager>();
+            }
+        }
+
+        public class Save
+        {
+            public string name;
+            public List<int> scores = new List<int>();
+            public BitField flags = new BitField(12);
+        }
+
+        private static FileManager Start()
+        {
+            World.Fresh();
+            var initialiser = new GameObject("Initialiser").AddComponent<FileInitialiser>();
+            World.Frames(1);
+            return initialiser.Files;
+        }
+
+        [Fact]
+        public void TextIsWrittenThenReadBackOnTheMainThread()
+        {
+            var files = Start();
+            SystemPath path = SystemPath.PersistentDataPath.AppendRelativePath("notes/hello.txt");
+            int main = Thread.CurrentThread.ManagedThreadId;
+            bool written = false;
+            string read = null;
+            int readThread = -1;
+
+            files.WriteFile(path, Encoding.UTF8.GetBytes("hello castle"), new DefaultAsynchronousOperation(() => written = true));
+            Assert.True(World.FramesUntil(() => written));
+            files.ReadFile(path, new DefaultAsynchronousOperation<byte[]>(bytes =>
+            {
+                read = Encoding.UTF8.GetString(bytes);
+                readThread = Thread.CurrentThread.ManagedThreadId;
+            }));
+            Assert.True(World.FramesUntil(() => read != null));
+
+            Assert.Equal("hello castle", read);
+            Assert.Equal(main, readThread);
+        }
+
+        [Fact]
+        public void JsonRoundTripsAndAMissingFileFails()
+        {
+            var files = Start();
+            SystemPath path = SystemPath.PersistentDataPath.AppendRelativePath("save.json");
+            var save = new Save { name = "keep", scores = { 3, 5 } };
+            save.flags[10] = true;
+            bool written = false;
+            Save loaded = null;
+            IError missing = null;
+
+            files.WriteJsonFile(path, save, new DefaultAsynchronousOperation(() => written = true));
+            Assert.True(World.FramesUntil(() => written));
+            files.ReadJsonFile(path, new DefaultAsynchronousOperation<Save>(s => loaded = s));
+            var failing = new DefaultAsynchronousOperation<Save>(s => { });
+            failing.failedAction += error => missing = error;
+            files.ReadJsonFile(SystemPath.PersistentDataPath.AppendRelativePath("absent.json"), failing);
+            Assert.True(World.FramesUntil(() => loaded != null && missing != null));
+
+            Assert.Equal("keep", loaded.name);
+            Assert.Equal(new[] { 3, 5 }, loaded.scores);
+            Assert.Equal(save.flags, loaded.flags);
+        }
+    }
+}
