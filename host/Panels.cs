@@ -19,22 +19,19 @@ namespace Host
         const int MaxDepth = 3;
 
         /// <summary>Registers the scene <paramref name="sceneName"/> holding a panel of <paramref name="panelType"/>.</summary>
-        public static void Register(string sceneName, Type panelType, string cellPrefix = null, Action<UiDataStorageNode> configure = null)
+        /// <param name="configure">Sets what a scene would set beyond the defaults (e.g. a list of lists), before the cells are made.</param>
+        public static void Register(string sceneName, Type panelType, string cellPrefix = null, Action<UiDataStorageNode, List<DataStorageNode>> configure = null)
         {
             Engine.RegisterScene(sceneName, () =>
             {
                 var nodes = new List<DataStorageNode>();
                 var panel = (UiDataStorageNode)MakeNode(panelType, panelType.Name, nodes, MaxDepth);
                 Fill(panel, "", nodes, 0);
+                configure?.Invoke(panel, nodes);
                 if (cellPrefix != null)
                     foreach (var node in nodes.ToArray())
                         if (node is UiDataStorageNodeList list && list.element == null)
-                        {
-                            var cell = (UiDataStorageNodeCell)MakeNode(typeof(UiDataStorageNodeCell), list.identifier + ".cell", nodes, MaxDepth);
-                            cell.components = nodes.FindAll(n => n is UiDataStorageNode u && u.identifier.StartsWith(cellPrefix)).ConvertAll(n => (UiDataStorageNode)n).ToArray();
-                            list.element = cell;
-                        }
-                configure?.Invoke(panel);
+                            list.element = Cell(list.identifier + ".cell", cellPrefix, nodes);
 
                 var root = Build.Obj(sceneName);
                 var eventSystem = Build.Obj("EventSystem", root.transform);
@@ -43,6 +40,21 @@ namespace Host
                 Build.Add<UiPanel>(root, "dataStorage", storage, "eventSystem", Build.Add<EventSystem>(eventSystem),
                     "canvases", new[] { canvas });
             });
+        }
+
+        /// <summary>A node of the panel (with its own parts).</summary>
+        public static T Node<T>(string identifier, List<DataStorageNode> nodes) where T : UiDataStorageNode
+        {
+            return (T)MakeNode(typeof(T), identifier, nodes, 0);
+        }
+
+        /// <summary>A cell whose parts are the panel's prototype nodes named with <paramref name="prefix"/>.</summary>
+        public static UiDataStorageNodeCell Cell(string identifier, string prefix, List<DataStorageNode> nodes)
+        {
+            var cell = (UiDataStorageNodeCell)MakeNode(typeof(UiDataStorageNodeCell), identifier, nodes, MaxDepth);
+            cell.components = nodes.FindAll(n => n is UiDataStorageNode u && u != cell && !u.identifier.Contains(".")
+                && (u.identifier == prefix || u.identifier.StartsWith(prefix) && char.IsUpper(u.identifier[prefix.Length]))).ConvertAll(n => (UiDataStorageNode)n).ToArray();
+            return cell;
         }
 
         static ScriptableObject MakeNode(Type type, string identifier, List<DataStorageNode> nodes, int depth)

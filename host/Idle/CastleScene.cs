@@ -71,7 +71,7 @@ namespace Host.Idle
         {
             return Prefab(name, go =>
             {
-                Add<TWeapon>(go, "faction", faction, "weaponType", type, "weaponRange", range, "damage", 50f, "primaryHand", Hand.Right);
+                Add<TWeapon>(go, "faction", faction, "weaponType", type, "weaponRange", range, "damage", 100f, "primaryHand", Hand.Right);
                 for (int i = 0; i + 1 < fields.Length; i += 2) Set(go.GetComponent<TWeapon>(), (string)fields[i], fields[i + 1]);
             });
         }
@@ -151,7 +151,7 @@ namespace Host.Idle
             ground.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
 
             var castle = Obj("Castle");
-            Box(Obj("Keep", castle.transform, default, CastleLayer), new Vector3(16f, 8f, 16f));
+            Box(Obj("Keep", castle.transform, default, CastleLayer), new Vector3(16f, 6f, 16f));
             var stages = new CastleStage[3];
             for (int s = 0; s < stages.Length; s++)
             {
@@ -159,7 +159,7 @@ namespace Host.Idle
                 var fort = Obj("Fortification" + s, stage.transform);
                 var slots = new Slot[2];
                 for (int i = 0; i < slots.Length; i++)
-                    slots[i] = Add<FortificationHeroSlot>(Obj("Slot" + i, fort.transform, new Vector3(i == 0 ? -5f + s : 5f - s, 8f, 6f - 3f * s)),
+                    slots[i] = Add<FortificationHeroSlot>(Obj("Slot" + i, fort.transform, new Vector3(i == 0 ? -5f + s : 5f - s, 9f, 6f - 3f * s)),
                         "slotType", Slot.SlotType.FortificationHero);
                 stages[s] = Add<CastleStage>(stage, "fortifications", new[] { Add<Fortification>(fort, "slots", slots) });
             }

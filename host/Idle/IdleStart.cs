@@ -112,6 +112,8 @@ namespace Host.Idle
                     m.transform.position.magnitude, Point(m.transform.position)));
             screen.AppendLine(string.Format(f, "   heroes {0}  reload {1:0.##} s  arrows in flight {2}", heroes.Count,
                 heroes.Count > 0 ? heroes[0].GetWeaponReloadTime() : 0f, UnityEngine.Object.FindObjectsOfType<ArrowProjectile>().Count(a => (bool)Get(a, "inFlight"))));
+            screen.AppendLine("     arrows stuck in: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<ArrowProjectile>().Where(a => !(bool)Get(a, "inFlight"))
+                .GroupBy(a => a.transform.parent == null ? "nothing" : a.transform.parent.name).Select(g => g.Count() + " " + g.Key)));
             foreach (var h in heroes.Where(h => h != null))
             {
                 var target = (Monster)Get(h, "targetMonster");
@@ -120,7 +122,7 @@ namespace Host.Idle
             }
             var slots = castle.GetSlots();
             screen.AppendLine(string.Format(f, "   castle stage {0}  slots {1}/{2} taken  next stage {3}{4}", Get(castle, "castleStage"),
-                slots.Count(s => s.IsAssigned()), slots.Count, castle.IsNextStageAvailable() ? "available" : "none", Point(new Vector3(0f, 8f, 0f))));
+                slots.Count(s => s.IsAssigned()), slots.Count, castle.IsNextStageAvailable() ? "available" : "none", Point(new Vector3(0f, 6f, 0f))));
             screen.AppendLine(string.Format(f, "   local currency ${0}  level {1}  ambient {2}", level.GetPlayerCurrency(), level.GetLevel(), RenderSettings.ambientLight));
             var idle = level.idleGameManager;
             if (idle != null)

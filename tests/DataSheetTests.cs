@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DallaVo.DataManagement;
+using Host;
+using Template;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>Data sheets read into a MetaDataStorage as the start ships them: rows by type, single-row sheets checked.</summary>
+    public class DataSheetTests
+    {
+        private static List<DataStorageNode> Sheet(Type type, string csv)
+        {
+            string file = Path.Combine(World.Fresh(), type.Name + ".csv");
+            File.WriteAllText(file, csv);
+            return GameData.Read(type, file);
+        }
+
+        private static MetaDataStorage Storage(List<DataStorageNode> nodes)
+        {
+            return (MetaDataStorage)GameData.Storage(typeof(MetaDataStorage), "data_test", GameData.Asset<MetaDataStorageAsset>(nodes));
+        }
+
+        private const string GlobalsHeader = "Cycle Time,Minimum Offline Time,Maximum Offline Time,Offline Advert Multiplier,Level Up Advert Multiplier,Initial Currency,Minimum Opportunity Lockout\n";
+
+        [Fact]
+        public void ASingleRowSheetMustHoldExactlyOneRow()
+        {
+            var one = Storage(Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader + "1,10,3600,3,2,50,20\n"));
+            MetaDataStorageIdleGlobals globals = one.GetSingleDataStorage<MetaDataStorageIdleGlobals>();
+            Assert.Equal(3600, globals.maximumOfflineTime);
+            Assert.Equal(50.0, globals.initialCurrency);
+
+            var repeated = Storage(Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader + "1,10,3600,3,2,50,20\n2,10,60,3,2,50,20\n"));
+            Assert.Throws<InvalidOperationException>(() => repeated.GetSingleDataStorage<MetaDataStorageIdleGlobals>());
+
+            var missing = Storage(Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader));
+            Assert.Throws<InvalidOperationException>(() => missing.GetSingleDataStorage<MetaDataStorageIdleGlobals>());
+        }
+
+        [Fact]
+        public void RowsAreKeptInSheetOrderAndSortedByType()
+        {
+            var worlds = Sheet(typeof(MetaDataStorageIdleWorld), File.ReadAllText(Path.Combine(GameData.Folder, "Idle", "Worlds.csv")));
+            var globals = Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader + "1,10,3600,3,2,50,20\n");
+            var nodes = new List<DataStorageNode>(worlds);
+            nodes.AddRange(globals);
+            var storage = Storage(nodes);
+
+            Assert.Equal(worlds.ConvertAll(n => (MetaDataStorageIdleWorld)n), storage.GetDataStorage<MetaDataStorageIdleWorld>());
+            Assert.Single(storage.GetDataStorage<MetaDataStorageIdleGlobals>());
+            Assert.Equal(worlds.Count + 1, storage.GetDataStorage<DataStorageNode>().Count);
+        }
+    }
+}
