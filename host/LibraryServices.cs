@@ -96,8 +96,9 @@ namespace Host
     public class RestSessionSender : ISessionSender
     {
         readonly RestManager.IClient client;
+        readonly IJsonSerialiser serialiser;
 
-        public RestSessionSender(RestManager.IClient client) { this.client = client; }
+        public RestSessionSender(RestManager.IClient client, IJsonSerialiser serialiser) { this.client = client; this.serialiser = serialiser; }
 
         public void SendMessage(ISessionMessage message) { SendMessage(message, null); }
 
@@ -115,6 +116,7 @@ namespace Host
         {
             var command = (CommandSessionManager.CommandSession.RestCommand)message;
             var request = client.CreateRequest(command.Resource, command.Method);
+            request.JsonSerialiser = serialiser;
             foreach (var header in command.Headers) request.AddHeader(header.Key, header.Value);
             foreach (var parameter in command.QueryParameters) request.AddQueryParameter(parameter.Key, parameter.Value);
             request.AddBody(message);

@@ -11,17 +11,18 @@ namespace Tests
     /// <summary>A fresh Unity world with its own PlayerPrefs folder, and frames to run in it.</summary>
     internal static class World
     {
-        public static string Fresh()
+        /// <summary>A new run: the previous world quits; PlayerPrefs come from the folder given (kept from an
+        /// earlier run) or from a new one.</summary>
+        public static string Fresh(string folder = null)
         {
-            // Reset forgets the old world's objects without destroying them; the persistent root
-            // of the previous test is destroyed first so that its statics let go of it.
-            GameObject root = GameObject.Find("DallaVo");
-            if (root != null)
+            // Reset forgets the old world's objects without destroying them: the previous world quits
+            // first, so its objects are destroyed and let go of the statics and static events they hold.
+            if (!Engine.HasQuit)
             {
-                UnityEngine.Object.DestroyImmediate(root);
+                Engine.Quit();
             }
             Engine.Reset();
-            string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            folder = folder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             Application.persistentDataPath = folder;
             return folder;

@@ -119,7 +119,8 @@ namespace Host.Idle
             var chest = Prefab("RewardChest", go =>
             {
                 Add<Animator>(Obj("Model", go.transform));
-                Box(Obj("Collider", go.transform, default, CastleLayer), new Vector3(2f, 2f, 2f));
+                // A trigger: taps (raycasts) find it, arrows fly through it.
+                Box(Obj("Collider", go.transform, default, CastleLayer), new Vector3(2f, 2f, 2f)).isTrigger = true;
                 Add<RewardChest>(go);
             });
             var monster = MonsterPrefab<Monster>("Monster", popup, 1f);

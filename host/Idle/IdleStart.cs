@@ -101,7 +101,8 @@ namespace Host.Idle
             var castle = CastleManager.Instance;
             var f = CultureInfo.InvariantCulture;
 
-            screen.AppendLine("-- castle");
+            var initialiser = UnityEngine.Object.FindObjectOfType<GameIdleTemplateInitialiser>();
+            screen.AppendLine("-- castle" + (initialiser != null ? " (experiment " + initialiser.CurrentExperiment.mode + ")" : ""));
             screen.AppendLine(string.Format(f, "   wave {0}  progress {1:0.##}  kills {2}{3}", wave.GetCurrentWave(), Get(wave, "waveProgress"),
                 Get(wave, "currentWaveKillCount"), (bool)Get(wave, "isFeverMode") ? "  FEVER" : ""));
             var monsters = enemies.GetCurrentMonsters().Where(m => m != null).ToList();

@@ -1362,7 +1362,7 @@ namespace Template
         private void HandleContinueGameSkipIap(string reasonDescription)
         {
             Busy = true;
-            IapManager.PurchaseContinueSkipAndConfirm((id) =>
+            if (!IapManager.PurchaseContinueSkipAndConfirm((id) =>
             {
                 CloseContinue();
                 Busy = false;
@@ -1371,7 +1371,10 @@ namespace Template
             }, (product, failureReason) =>
             {
                 Busy = false;
-            });
+            }))
+            {
+                Busy = false;
+            }
         }
 
         private void HandleContinueGameSkip(string reasonDescription)
@@ -3052,7 +3055,7 @@ namespace Template
             UiManager.Load("uiscene_tips", this, operation, parentHandle, () => { }, false);
         }
 
-        private void ShowStreakTips()
+        protected void ShowStreakTips()
         {
             var tips = new List<Tip>();
             tips.Add(new Tip("loc_template_tip_title_0", "loc_template_tip_description_0"));

@@ -224,12 +224,15 @@ namespace DallaVo.Networking
             public StoredSession(CommandSession currentSession)
             {
                 this.commandSession = currentSession;
+                this.session = currentSession as IApplicationCommandSession;
+                this.gameSession = currentSession as ISessionAccessor;
             }
 
             public StoredSession(IApplicationCommandSession sessionInterface, ISessionAccessor gameSessionInterface)
             {
                 this.session = sessionInterface;
                 this.gameSession = gameSessionInterface;
+                this.commandSession = sessionInterface as CommandSession;
             }
         }
 
