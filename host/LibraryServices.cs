@@ -13,6 +13,7 @@ using DallaVo.Io;
 using DallaVo.Json;
 using DallaVo.Networking;
 using DallaVo.NotificationManagement;
+using DallaVo.Social;
 using DallaVo.Timing;
 
 namespace Host
@@ -28,6 +29,7 @@ namespace Host
         public RestManager Rest { get; private set; }
         public AudioManager Audio { get; private set; }
         public PingSessionManager Sessions { get; private set; }
+        public SocialManager Social { get; private set; }
 
         protected override void OnInitialise()
         {
@@ -38,7 +40,13 @@ namespace Host
             Rest = AcquireManager<RestManager>();
             Audio = AcquireManager<AudioManager>();
             Sessions = AcquireManager<PingSessionManager>();
+            Social = AcquireManager<SocialManager>();
         }
+    }
+
+    /// <summary>The initialiser of the scene that follows: it keeps none of the example's services, which shut down.</summary>
+    public class LibraryEndInitialiser : Initialiser
+    {
     }
 
     /// <summary>A notification of the example.</summary>
@@ -126,7 +134,7 @@ namespace Host
 
     /// <summary>
     /// The example's HTTP server on 127.0.0.1 and a free port: /greeting answers JSON, /echo sends the
-    /// body back, /ping answers a session command, /files/NAME serves bytes and counts the fetches.
+    /// body back, /ping answers a session command, /slow answers after 5 s, /files/NAME serves bytes and counts the fetches.
     /// </summary>
     public class LocalServer : IDisposable
     {
@@ -158,6 +166,7 @@ namespace Host
                 string type = "application/json", answer;
                 if (path == "/greeting") answer = "{\"Text\":\"hello " + context.Request.QueryString["name"] + "\",\"Count\":1}";
                 else if (path == "/echo") { answer = body; type = context.Request.ContentType; }
+                else if (path == "/slow") { Thread.Sleep(5000); answer = "{}"; }
                 else if (path == "/ping") answer = "{\"Reply\":\"pong to " + body.Length + " bytes\"}";
                 else if (path.StartsWith("/files/")) { Interlocked.Increment(ref fileFetches); answer = "content of " + path.Substring(7); type = "text/plain"; }
                 else { context.Response.StatusCode = 404; answer = ""; }

@@ -7,6 +7,7 @@ using DallaVo.Cache;
 using DallaVo.Io.Path;
 using DallaVo.Maths;
 using DallaVo.Networking;
+using DallaVo.Social;
 using DallaVo.Timing;
 using DallaVo.Timing.Timer;
 using UnityEngine;
@@ -183,6 +184,22 @@ namespace Host
             trusted.TryGetRealTime(out double serverNow);
             Print("trusted server time (s)", Math.Round(serverNow));
 
+            // Social: the stand-in platform signs nobody in and keeps reported scores.
+            var scores = (SocialScorePlatform)library.Social.GetFirstMatchingSocialPlatform(p => p.HasScoreImplementation);
+            scores.ReportScore(120, "high_score", ok => { });
+            scores.ReportScore(80, "high_score", ok => { });
+            scores.QueryPlayerHighScore("high_score", best => Print("leaderboard best", ((StandInSocialPlatform.Score)best).value + ", signed in=" + scores.LocalUser.authenticated));
+
+            // Shutdown: a scene whose initialiser keeps none of these services; a request still in flight is cancelled.
+            using (var server = new LocalServer())
+            {
+                bool cancelledRequest = false;
+                library.Rest.CreateClient(server.Url).CreateRequest("slow", RestManager.RequestMethod.Get).Send(response => Print("slow", "answered"), () => cancelledRequest = true);
+                Engine.RegisterScene("LibraryEnd", () => new GameObject("LibraryEnd").AddComponent<LibraryEndInitialiser>());
+                UnityEngine.SceneManagement.SceneManager.LoadScene("LibraryEnd");
+                Until(() => cancelledRequest, "shutdown");
+                Print("request in flight at shutdown cancelled", cancelledRequest);
+            }
             Engine.Quit();
         }
 

@@ -36,10 +36,37 @@ namespace Host
                 var root = Build.Obj(sceneName);
                 var eventSystem = Build.Obj("EventSystem", root.transform);
                 var canvas = Build.Add<Canvas>(Build.Obj("Canvas", root.transform));
+                foreach (var node in nodes)
+                    if (node is UiDataStorageNodeSelector selector && !IsPrototype(selector, nodes))
+                        SelectorAnimation(selector, canvas.transform);
                 var storage = Build.Add<UiDataStorage>(root, "asset", GameData.Asset<UiDataStorageAsset>(nodes));
                 Build.Add<UiPanel>(root, "dataStorage", storage, "eventSystem", Build.Add<EventSystem>(eventSystem),
                     "canvases", new[] { canvas });
             });
+        }
+
+        static bool IsPrototype(UiDataStorageNode node, List<DataStorageNode> nodes)
+        {
+            return nodes.Exists(n => n is UiDataStorageNodeCell cell && Array.IndexOf(cell.components, node) >= 0);
+        }
+
+        /// <summary>The selector's animation populator, as a panel scene has: each state plays a short clip,
+        /// and the selector hears that the state started and, when the clip ends, completed.</summary>
+        static void SelectorAnimation(UiDataStorageNodeSelector selector, Transform parent)
+        {
+            var go = Build.Obj(selector.identifier, parent);
+            var stateType = typeof(UiSelectorPopulatorAnimation).GetNestedType("State", BindingFlags.NonPublic);
+            var states = Array.CreateInstance(stateType, selector.StateStringList.Length);
+            for (int i = 0; i < states.Length; i++)
+            {
+                var clip = new AnimationClip { name = selector.identifier + "_" + selector.StateStringList[i] };
+                clip.SetCurve("", typeof(CanvasGroup), "m_Alpha", AnimationCurve.Linear(0f, 0f, 0.25f, 1f));
+                var state = Activator.CreateInstance(stateType, true);
+                Build.Set(state, "state", selector.StateStringList[i]);
+                Build.Set(state, "animation", clip);
+                states.SetValue(state, i);
+            }
+            Build.Add<UiSelectorPopulatorAnimation>(go, "selectorData", selector, "animationObject", Build.Add<Animation>(go), "stateList", states);
         }
 
         /// <summary>A node of the panel (with its own parts).</summary>

@@ -52,6 +52,8 @@ namespace Host
             string prefs = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
             if (!string.IsNullOrEmpty(prefs)) Application.persistentDataPath = Path.GetFullPath(prefs);
             if (int.TryParse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
+            // The game is built for Android phones: the host plays one, portrait.
+            Application.platform = RuntimePlatform.Android;
             Screen.width = 1080;
             Screen.height = 1920;
 

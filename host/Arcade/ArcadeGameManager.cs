@@ -30,7 +30,7 @@ namespace Host.Arcade
             {
                 return (playing ? "playing" : "not playing") + ", score " + Score + ", high score " + HighScore + ", lives " + lives
                     + (extraLife ? " (+1 extra life next game)" : "") + ", games played " + TotalGamesPlayed
-                    + ", store currency " + StoreManager.Currency + ", time scale " + Time.timeScale + " DBG avail " + AdvertManager.Available + " act " + AdvertManager.Activated + " has " + AdvertManager.HasAdvert(DallaVo.Utilities.Adverts.AdType.VideoReward) + " adsdis " + AdsDisabledMode;
+                    + ", store currency " + StoreManager.Currency + ", time scale " + Time.timeScale;
             }
         }
 

@@ -17,9 +17,9 @@ namespace Host.Arcade
     /// <summary>
     /// The arcade lineage's start: a bootstrap scene with the <see cref="ArcadeInitialiser"/> (handing in the
     /// <see cref="ArcadeGameManager"/>) and an empty asset scene, the lineage's panel scenes (main menu, busy,
-    /// tips, continue, bonus, store), the store's catalogue, the UI configuration and the runtime configuration
-    /// the arcade managers read. The asset scene holds the game's canvas and the device's on-screen keyboard,
-    /// shown while the game opens it: a button per letter, Space, Delete, Done and Cancel.
+    /// tips, continue, bonus, store), the store's catalogue and the runtime configuration the arcade managers
+    /// read. The asset scene holds the game's canvas and the device's on-screen keyboard, shown while the game
+    /// has it open: a button per letter, Space, Delete, Done and Cancel (`click Keyboard/B`).
     /// </summary>
     public class ArcadeStart : IStart
     {
@@ -46,9 +46,6 @@ namespace Host.Arcade
             var catalogue = Catalogue();
             Panels.Register("uiscene_store", typeof(UiDataPanelStore), null, (panel, nodes) => StorePages((UiDataPanelStore)panel, nodes, catalogue));
 
-            var uiConfiguration = Prefab("prefab_ui_configuration", go => Add<UiDataStorageLoader>(go, "asset",
-                GameData.Asset<UiConfigurationDataStorageAsset>(new List<DataStorageNode>())));
-            Engine.RegisterResource("configuration/prefab_ui_configuration", uiConfiguration);
             Engine.RegisterResource(TemplateStoreManager.CatalogueName, catalogue);
 
             Engine.RegisterScene(GameScene, GameSceneObjects);

@@ -113,8 +113,11 @@ namespace Host.Idle
                     m.transform.position.magnitude, Point(m.transform.position)));
             screen.AppendLine(string.Format(f, "   heroes {0}  reload {1:0.##} s  arrows in flight {2}", heroes.Count,
                 heroes.Count > 0 ? heroes[0].GetWeaponReloadTime() : 0f, UnityEngine.Object.FindObjectsOfType<ArrowProjectile>().Count(a => (bool)Get(a, "inFlight"))));
-            screen.AppendLine("     arrows stuck in: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<ArrowProjectile>().Where(a => !(bool)Get(a, "inFlight"))
-                .GroupBy(a => a.transform.parent == null ? "nothing" : a.transform.parent.name).Select(g => g.Count() + " " + g.Key)));
+            var stuck = string.Join(", ", UnityEngine.Object.FindObjectsOfType<ArrowProjectile>().Where(a => !(bool)Get(a, "inFlight"))
+                .GroupBy(a => a.transform.parent == null ? "nothing" : a.transform.parent.name).Select(g => g.Count() + " " + g.Key));
+            if (stuck.Length > 0) screen.AppendLine("     arrows stuck in: " + stuck);
+            int shots = UnityEngine.Object.FindObjectsOfType<PlayerProjectile>().Count(p => (bool)Get(p, "inFlight"));
+            if (shots > 0) screen.AppendLine("   player shots in flight " + shots);
             foreach (var h in heroes.Where(h => h != null))
             {
                 var target = (Monster)Get(h, "targetMonster");

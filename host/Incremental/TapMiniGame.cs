@@ -83,7 +83,12 @@ namespace Host.Incremental
 
             scoreBar.Init(profile, ui);
             collectDialogue.Init(meta, profile, platform, meta.AnalyticsManager, ui, coinCollector);
-            ui.collectDoubleButton.pressedAction += collectDialogue.CollectDouble;
+            // The dialogue's canvas group passes presses to its buttons only while it is interactable.
+            ui.collectDoubleButton.pressEnabled.Value = false;
+            ui.collectDoubleButton.pressedAction += () =>
+            {
+                if (ui.collectCanvas.interactable.Value) collectDialogue.CollectDouble();
+            };
             meta.AdvertManager.OnAdvertAvailable += (adType, available) =>
             {
                 if (adType == AdType.VideoReward && collectDialogue.IsVisible) collectDialogue.OnRewardedAdReady();
@@ -130,11 +135,12 @@ namespace Host.Incremental
             {
                 if (Input.GetMouseButtonDown(0))
                     score += pointsPerTap * levels.GetLevel(UpgradeId.Upgrade0) * (1f + meta.ProfileManager.LevelUpgradeBonus / 100f);
-                score += pointsPerSecond * levels.GetLevel(UpgradeId.Upgrade1) * Time.deltaTime;
-                meta.UpdateCurrentScore((int)score);
-                scoreBar.UpdateCurrentScore(score);
-                timeLeft -= Time.deltaTime;
-                if (timeLeft <= 0f) EndRound();
+                float time = Mathf.Min(Time.deltaTime, timeLeft);
+                score += pointsPerSecond * levels.GetLevel(UpgradeId.Upgrade1) * time;
+                meta.UpdateCurrentScore(Mathf.RoundToInt(score));
+                scoreBar.UpdateCurrentScore(Mathf.RoundToInt(score));
+                timeLeft -= time;
+                if (timeLeft <= 0.001f) EndRound();
             }
             Refresh();
         }
@@ -144,10 +150,10 @@ namespace Host.Incremental
             Playing = false;
             timeLeft = 0f;
             long coins = meta.ProfileManager.GetCurrency(CurrencyId.Coins);
-            meta.EndMiniGame((int)score);
-            Debug.Log("[incremental] round over: score " + (int)score + ", reward " + meta.PendingReward);
+            meta.EndMiniGame(Mathf.RoundToInt(score));
+            Debug.Log("[incremental] round over: score " + Mathf.RoundToInt(score) + ", reward " + meta.PendingReward);
             collectDialogue.Show(collectTitle, false, coins, meta.PendingReward, (int)meta.Tuning[Key.CurrencyRewardMultiplier]);
-            scoreBar.UpdateAllScores(score);
+            scoreBar.UpdateAllScores(Mathf.RoundToInt(score));
         }
 
         /// <summary>The coins in the top bar, the upgrade buttons' levels and costs, the round's status; the

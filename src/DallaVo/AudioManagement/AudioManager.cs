@@ -158,8 +158,8 @@ namespace DallaVo.AudioManagement
 		/// <summary>
 		/// Returns false with no side effects when the reason is already in the requested state.
 		/// Otherwise it updates the set. If an instance exists, it sets the category's master
-		/// volume parameter straight to the muted or regular value passed in and sends
-		/// NotificationUpdateAudioMuteStatus. With no instance, the mixer is brought into line
+		/// volume parameter straight to the muted or regular value of the category as a whole (muted
+		/// while any reason remains) and sends NotificationUpdateAudioMuteStatus. With no instance, the mixer is brought into line
 		/// later, when the mixers finish loading.
 		/// </summary>
 		public static bool SetCategoryMuted(AudioCategory category, string reason, bool muted) {
@@ -169,7 +169,7 @@ namespace DallaVo.AudioManagement
 			}
 			bool value = muteReasons.SetReason(reason, muted);
 			if(instance != null) {
-				instance.UpdateMasterMixerMute(category, muted);
+				instance.UpdateMasterMixerMute(category, muteReasons.isMuted);
 			}
 			return value;
 		}
@@ -297,7 +297,11 @@ namespace DallaVo.AudioManagement
 		}
 
 		protected virtual void OnNotificationPlayAudioClip(NotificationPlayAudioClip notification) {
-			this.PlayAudioClip(notification.properties, notification.parent, notification.delay);
+			if(notification.parent == null) {
+				this.PlayAudioClip(notification.properties, notification.delay);
+			} else {
+				this.PlayAudioClip(notification.properties, notification.parent, notification.delay);
+			}
 		}
 
 		/// <summary>
@@ -324,7 +328,7 @@ namespace DallaVo.AudioManagement
 			this.cachedAudioHandles = new Dictionary<string, List<AudioSourceHandle>>();
 			if(this.cachedAudioParent != null) {
 				// Destroy old object
-				UnityEngine.Object.Destroy(this.cachedAudioParent);
+				UnityEngine.Object.Destroy(this.cachedAudioParent.gameObject);
 			}
 			this.cachedAudioParent = new GameObject("CachedAudio").transform;
 			this.cachedAudioParent.parent = this.transform;

@@ -62,6 +62,7 @@ namespace DallaVo.Execution
     {
       if (IsExecuting)
       {
+        currentUpdateState = UpdateState.Finished;
         OnCancel();
         return true;
       }

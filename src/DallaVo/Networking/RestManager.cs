@@ -517,7 +517,9 @@ namespace DallaVo.Networking
 
 				while ( this.requestList.Count > 0 )
 				{
-					this.requestList[0].Cancel();
+					var request = this.requestList[0];
+					request.Cancel();
+					this.requestList.Remove(request);
 				}
 			}
 

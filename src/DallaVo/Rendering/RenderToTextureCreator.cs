@@ -41,7 +41,7 @@ namespace DallaVo.Rendering
             float num2 = num + size.z;
             float z = (num + num2) * 0.5f;
             Transform parent = orthographicCamera.transform;
-            Transform transform = HierarchyHelper.Instantiate(Initialiser, prefab, parent).transform;
+            Transform transform = Object.Instantiate(prefab, parent).transform;
             Vector3 localPosition = new Vector3(0f, 0f, z);
             EulerAngles localEuler = new EulerAngles(Angle.degrees90, Angle.zero, Angle.zero);
             transform.localPosition = localPosition;

@@ -10,5 +10,15 @@ namespace DallaVo.Rendering
             this.renderToTexture = renderToTexture;
             this.id = id;
         }
+
+        public override bool Equals(object obj)
+        {
+            return obj is RenderToTextureUniqueId b && this.renderToTexture == b.renderToTexture && this.id == b.id;
+        }
+
+        public override int GetHashCode()
+        {
+            return (this.renderToTexture != null ? this.renderToTexture.GetHashCode() : 0) ^ (this.id ?? "").GetHashCode();
+        }
     }
 }
