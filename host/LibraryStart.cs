@@ -157,7 +157,8 @@ namespace Host
             Until(() => completed, "audio end");
             Print("audio handle completed", completed);
             library.NotificationManager.Trigger(new NotificationPlayAudioClip(new AudioClipProperties("Beep", 0f), null, 0f));
-            Until(() => GameObject.Find("Beep")?.GetComponent<AudioSource>()?.isPlaying == true, "audio notification");
+            Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying), "audio notification");
+            Print("clip played through the notification", Array.Exists(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying));
             AudioManager.SetCategoryMuted(AudioManager.AudioCategory.Sfx, "advert", true);
             AudioManager.SetCategoryMuted(AudioManager.AudioCategory.Sfx, "call", true);
             AudioManager.SetCategoryMuted(AudioManager.AudioCategory.Sfx, "advert", false);

@@ -136,13 +136,13 @@ namespace Tests
             run.Level.SetPlayerCurrency(150);
             run.Tap(new Vector3(0f, 8f, 0f));
             run.Wait(0.5f);
-            HostScreen.Click("Canvas/UpgradeMenu/CastleUpgradeButton");
+            run.Click("Canvas/UpgradeMenu/CastleUpgradeButton");
             run.Wait(0.1f);
             Assert.Equal(50, run.Level.GetPlayerCurrency());
             Assert.Equal(1, PlayerPrefs.GetInt("Castle_Level"));
             Assert.Equal("$110", GameObject.Find("Canvas/UpgradeMenu/CastleUpgradeButton/Cost").GetComponent<UnityEngine.UI.Text>().text);
 
-            HostScreen.Click("Canvas/UpgradeMenu/SpawnHeroButton");
+            run.Click("Canvas/UpgradeMenu/SpawnHeroButton");
             run.Wait(0.1f);
             Assert.Equal(50, run.Level.GetPlayerCurrency());
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<Hero>());
@@ -168,7 +168,7 @@ namespace Tests
         public void FeverBringsTrebuchetsAndAWaveThatDoesNotCount()
         {
             var run = new IdleRun(seconds: 2f);
-            HostScreen.Click("Canvas/FeverButton");
+            run.Click("Canvas/FeverButton");
             run.Wait(2f);
             Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Trebuchet>().Length);
             Assert.True(Field<bool>(run.Level.waveManager, "isFeverMode"));

@@ -14,11 +14,6 @@ namespace Tests
     /// <summary>The idle economy of the idle start, through its main menu panel as the player presses it.</summary>
     public class IdleEconomyTests
     {
-        private static string Screen(IdleRun run)
-        {
-            return HostScreen.Show(run.Start);
-        }
-
         private static int Heroes()
         {
             return UnityEngine.Object.FindObjectsOfType<Hero>().Length;
@@ -47,7 +42,7 @@ namespace Tests
             var run = new IdleRun(seconds: 2f);
             IdleGameManager idle = run.Idle;
             int heroes = Heroes();
-            Assert.Contains("menuButton[ProcessingRate]: [button, disabled]", Screen(run));
+            Assert.Contains("menuButton[ProcessingRate]: [button, disabled]", run.Screen());
 
             run.Press("menuButton[ProcessingRate]");
             Assert.Equal(0, idle.GetUpgradeLevel(IdleUpgrade.ProcessingRate, 0));
@@ -95,7 +90,7 @@ namespace Tests
 
             run.Press("levelUpButton");
             run.Press("levelUp.multiplierButton");
-            Assert.True(run.WaitUntil(() => Screen(run).Contains("menuStateSelector: state=LevelUp2"), 2f));
+            Assert.True(run.WaitUntil(() => run.Screen().Contains("menuStateSelector: state=LevelUp2"), 2f));
             run.Press("levelUp.collectButton");
             run.Wait(0.2f);
 
@@ -115,7 +110,7 @@ namespace Tests
                 PlayerPrefs.SetInt("IdleGameManager_OfflineTime", EpochNow() - seconds);
                 Engine.Pause(false);
                 run.Wait(0.2f);
-                Assert.Contains("menuStateSelector: state=OfflineRewards1", Screen(run));
+                Assert.Contains("menuStateSelector: state=OfflineRewards1", run.Screen());
                 double deferred = idle.DeferredCurrency;
                 double before = idle.Currency;
                 run.Press("offlineReward.collectButton");
@@ -156,7 +151,7 @@ namespace Tests
             PlayerPrefs.SetInt("IdleGameOpportunityManager_Offered_timed_income_boost_1", EpochNow());
             PlayerPrefs.Save();
             var run = new IdleRun(folder, 2f);
-            string screen = Screen(run);
+            string screen = run.Screen();
             Assert.Contains("boostAdvertLayoutElement: expanded=True", screen);
             Assert.DoesNotContain("multiplierAdvertLayoutElement: expanded=True", screen);
             Assert.Contains("bounceAdvertSelector: state=On", screen);
@@ -166,7 +161,7 @@ namespace Tests
             run.Wait(0.5f);
 
             Assert.Equal(currency + 5.0 * run.Idle.Volume * run.Idle.ProductValue, run.Idle.Currency, 6);
-            Assert.Contains("bounceAdvertSelector: state=Off", Screen(run));
+            Assert.Contains("bounceAdvertSelector: state=Off", run.Screen());
         }
 
         [Fact]
@@ -219,8 +214,8 @@ namespace Tests
 
             Assert.False(run.Idle.SoundEnabled);
             Assert.False(run.Idle.HapticEnabled);
-            Assert.Contains("soundEnabledSelector: state=Off", Screen(run));
-            Assert.Contains("hapticEnabledSelector: state=Off", Screen(run));
+            Assert.Contains("soundEnabledSelector: state=Off", run.Screen());
+            Assert.Contains("hapticEnabledSelector: state=Off", run.Screen());
         }
 
         [Fact]
@@ -245,7 +240,7 @@ namespace Tests
 
             Assert.Equal(1, idle.Level);
             Assert.Equal(currency + reward, idle.Currency, 6);
-            Assert.DoesNotContain("menuStateSelector: state=LevelUp2", Screen(run));
+            Assert.DoesNotContain("menuStateSelector: state=LevelUp2", run.Screen());
         }
 
         [Fact]

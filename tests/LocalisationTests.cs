@@ -15,7 +15,7 @@ namespace Tests
             Assert.Equal("Recruit Archer", data.ConvertLocalisationText("idle_ProcessingCapacity2"));
             Assert.Equal("Hero Rate", data.ConvertLocalisationText("idle_ProcessingRate"));
             Assert.Equal("no_such_text", data.ConvertLocalisationText("no_such_text"));
-            Assert.Contains("menuButtonTitle[ProcessingRate]: text=\"Hero Rate\"", Host.HostScreen.Show(run.Start));
+            Assert.Contains("menuButtonTitle[ProcessingRate]: text=\"Hero Rate\"", run.Screen());
         }
     }
 }
