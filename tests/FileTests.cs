@@ -16,10 +16,12 @@ namespace Tests
         private class FileInitialiser : Initialiser
         {
             public FileManager Files;
+            public ScreenCaptureManager Capture;
             protected override void OnInitialise()
             {
                 base.OnInitialise();
                 Files = AcquireManager<FileManager>();
+                Capture = AcquireManager<ScreenCaptureManager>();
             }
         }
 
@@ -30,12 +32,17 @@ namespace Tests
             public BitField flags = new BitField(12);
         }
 
-        private static FileManager Start()
+        private static FileInitialiser Initialiser()
         {
             World.Fresh();
             var initialiser = new GameObject("Initialiser").AddComponent<FileInitialiser>();
             World.Frames(1);
-            return initialiser.Files;
+            return initialiser;
+        }
+
+        private static FileManager Start()
+        {
+            return Initialiser().Files;
         }
 
         [Fact]
@@ -83,6 +90,20 @@ namespace Tests
             Assert.Equal("keep", loaded.name);
             Assert.Equal(new[] { 3, 5 }, loaded.scores);
             Assert.Equal(save.flags, loaded.flags);
+        }
+
+        [Fact]
+        public void ScreenshotsAreWrittenOneAfterAnother()
+        {
+            ScreenCaptureManager capture = Initialiser().Capture;
+            var written = new List<SystemPath>();
+
+            capture.CaptureScreenshot("first", path => written.Add(path));
+            capture.CaptureScreenshot("second", path => written.Add(path));
+
+            Assert.True(World.FramesUntil(() => written.Count == 2));
+            Assert.Equal(new[] { "first.png", "second.png" }, written.ConvertAll(path => path.GetFilename()));
+            Assert.True(written.TrueForAll(path => System.IO.File.Exists(SystemPath.Manipulator.GetAsString(path))));
         }
     }
 }

@@ -11,6 +11,8 @@ namespace Tests
     /// <summary>A fresh Unity world with its own PlayerPrefs folder, and frames to run in it.</summary>
     internal static class World
     {
+        private static string current;
+
         /// <summary>A new run: the previous world quits; PlayerPrefs come from the folder given (kept from an
         /// earlier run) or from a new one.</summary>
         public static string Fresh(string folder = null)
@@ -22,7 +24,12 @@ namespace Tests
                 Engine.Quit();
             }
             Engine.Reset();
+            if (current != null && current != folder && Directory.Exists(current))
+            {
+                Directory.Delete(current, true);
+            }
             folder = folder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+            current = folder;
             Directory.CreateDirectory(folder);
             Application.persistentDataPath = folder;
             return folder;

@@ -144,6 +144,15 @@ namespace DallaVo.Rendering.Projector
             }
         }
 
+        protected override void Start()
+        {
+            base.Start();
+            Mesh mesh = new Mesh();
+            GenerateMesh(mesh);
+            meshFilter.sharedMesh = mesh;
+            Refresh();
+        }
+
         public override void OnDestroy()
         {
             base.OnDestroy();
