@@ -33,7 +33,13 @@ namespace Tests
             WaveManager.OnWaveProgress += onProgress;
             try
             {
-                Assert.True(run.KillUntil(() => wave.GetCurrentWave() == 2, 30f));
+                // Each section spawns a monster every 0.2 s: the monsters are killed once it has spawned them all.
+                for (int i = 0; i < 10 && wave.GetCurrentWave() == 1; i++)
+                {
+                    run.Wait(3f);
+                    run.Alive().ForEach(m => m.TakeDamage(1e6f));
+                }
+                Assert.True(run.WaitUntil(() => wave.GetCurrentWave() == 2, 5f));
             }
             finally
             {
@@ -142,11 +148,18 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt("Castle_Level"));
             Assert.Equal("$110", GameObject.Find("Canvas/UpgradeMenu/CastleUpgradeButton/Cost").GetComponent<UnityEngine.UI.Text>().text);
 
+            int heroes = UnityEngine.Object.FindObjectsOfType<Hero>().Length;
             run.Click("Canvas/UpgradeMenu/SpawnHeroButton");
             run.Wait(0.1f);
             Assert.Equal(50, run.Level.GetPlayerCurrency());
-            Assert.Empty(UnityEngine.Object.FindObjectsOfType<Hero>());
+            Assert.Equal(heroes, UnityEngine.Object.FindObjectsOfType<Hero>().Length);
             Assert.False(GameObject.Find("Canvas/UpgradeMenu/SpawnHeroButton").GetComponent<UnityEngine.UI.Button>().interactable);
+
+            run.Level.SetPlayerCurrency(200);
+            run.Click("Canvas/UpgradeMenu/SpawnHeroButton");
+            run.Wait(0.1f);
+            Assert.Equal(100, run.Level.GetPlayerCurrency());
+            Assert.Equal(heroes + 1, UnityEngine.Object.FindObjectsOfType<Hero>().Length);
         }
 
         [Fact]

@@ -179,7 +179,7 @@ namespace Host.Idle
             Add<EnvironmentManager>(managers, "nightAmbient", new Color(0.1f, 0.1f, 0.3f), "dayAmbient", new Color(0.8f, 0.8f, 0.8f), "animationTime", 1f);
             level.waveManager = wave;
             Set(wave, "enemyManager", enemy);
-            Set(wave, "waveSpawnRate", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            Set(wave, "waveSpawnRate", AnimationCurve.Linear(0f, 0f, 0.5f, 1f));
             Set(enemy, "weaponsManager", weapons);
             Set(enemy, "waveManager", wave);
             Set(enemy, "spawnPositions", new[] { new Vector3(0f, 0f, 90f), new Vector3(-60f, 0f, 70f), new Vector3(60f, 0f, 70f) }

@@ -158,9 +158,9 @@ namespace DallaVo.AudioManagement
 		/// <summary>
 		/// Returns false with no side effects when the reason is already in the requested state.
 		/// Otherwise it updates the set. If an instance exists, it sets the category's master
-		/// volume parameter straight to the muted or regular value of the category as a whole (muted
-		/// while any reason remains) and sends NotificationUpdateAudioMuteStatus. With no instance, the mixer is brought into line
-		/// later, when the mixers finish loading.
+		/// volume parameter straight to the muted or regular value of the whole category (muted
+		/// while any reason remains) and sends NotificationUpdateAudioMuteStatus. With no instance,
+		/// the mixer is brought into line later, when the mixers finish loading.
 		/// </summary>
 		public static bool SetCategoryMuted(AudioCategory category, string reason, bool muted) {
 			MuteReasons muteReasons = muteReasonsByCategory[category];

@@ -11,7 +11,7 @@ namespace DallaVo.IdleCastle.Views
 
         void HandleSlots(bool hasSlots) {
             SetCanUseButton(hasSlots);
-            EnableButton(hasSlots);
+            HandlePlayerCurrencyChange(Managers.LevelManager.Instance.GetPlayerCurrency());
         }
 
         private void Start() {
