@@ -105,5 +105,25 @@ namespace Tests
             Assert.Equal(new[] { "first.png", "second.png" }, written.ConvertAll(path => path.GetFilename()));
             Assert.True(written.TrueForAll(path => System.IO.File.Exists(SystemPath.Manipulator.GetAsString(path))));
         }
+
+        [Fact]
+        public void AScreenshotIsSharedThroughTheDevicesChooser()
+        {
+            ScreenCaptureManager capture = Initialiser().Capture;
+            SystemPath shot = null;
+            capture.CaptureScreenshot("share", path => shot = path);
+            Assert.True(World.FramesUntil(() => shot != null));
+            UnityEngine.Application.platform = UnityEngine.RuntimePlatform.Android;
+            UnityEngine.AndroidJavaObject.StartedActivities.Clear();
+
+            DallaVo.SocialSharingHelper.ShareImage("my castle", "Castle", shot);
+
+            UnityEngine.AndroidJavaObject chooser = Assert.Single(UnityEngine.AndroidJavaObject.StartedActivities);
+            var intent = (UnityEngine.AndroidJavaObject)chooser.Values["android.intent.extra.INTENT"];
+            Assert.Equal("my castle", intent.Values["android.intent.extra.TEXT"]);
+            var images = (UnityEngine.AndroidJavaObject)intent.Values["android.intent.extra.STREAM"];
+            var image = (UnityEngine.AndroidJavaObject)Assert.Single(images.Items);
+            Assert.Equal("file://" + SystemPath.Manipulator.GetAsString(shot), image.Values["uri"]);
+        }
     }
 }
