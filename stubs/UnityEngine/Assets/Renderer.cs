@@ -18,7 +18,6 @@ namespace UnityEngine
         public ReflectionProbeUsage reflectionProbeUsage { get; set; } = ReflectionProbeUsage.BlendProbes;
         public MotionVectorGenerationMode motionVectorGenerationMode { get; set; } = MotionVectorGenerationMode.Object;
 
-        public Material sharedMaterial { get { return shared; } set { shared = value; ownMaterial = false; } }
 
         /// <summary>As in Unity, the first read gives this renderer its own copy of the shared material.</summary>
         public Material material

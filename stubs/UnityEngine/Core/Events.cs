@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         internal void Remove(Delegate d) { listeners?.Remove(d); }
         internal Delegate[] Snapshot() { return listeners == null ? Array.Empty<Delegate>() : listeners.ToArray(); }
         public void RemoveAllListeners() { listeners?.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
     }
 
     [Serializable]

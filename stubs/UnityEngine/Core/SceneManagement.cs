@@ -27,8 +27,6 @@ namespace UnityEngine.SceneManagement
         public string path { get { return data?.path ?? ""; } }
         public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public bool isLoaded { get { return data != null && data.isLoaded; } }
-        public bool isDirty { get { return false; } }
-        public int rootCount { get { return data != null ? data.roots.Count : 0; } }
         public bool IsValid() { return data != null && data.valid; }
         public GameObject[] GetRootGameObjects() { var l = new List<GameObject>(); GetRootGameObjects(l); return l.ToArray(); }
         public void GetRootGameObjects(List<GameObject> rootGameObjects)
@@ -105,8 +103,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static int sceneCount { get { Active(); return scenes.FindAll(s => s != dontDestroy).Count; } }
-        public static int loadedSceneCount { get { Active(); return scenes.FindAll(s => s != dontDestroy && s.isLoaded).Count; } }
-        public static int sceneCountInBuildSettings { get { return builders.Count; } }
         public static Scene GetActiveScene() { return new Scene(Active()); }
         public static bool SetActiveScene(Scene scene)
         {
@@ -124,7 +120,6 @@ namespace UnityEngine.SceneManagement
             return new Scene(list[index]);
         }
         public static Scene GetSceneByName(string name) { return new Scene(scenes.Find(s => s != dontDestroy && (s.name == name || s.path == name))); }
-        public static Scene GetSceneByPath(string scenePath) { return new Scene(scenes.Find(s => s != dontDestroy && s.path == scenePath)); }
         public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene(scenes.Find(s => s != dontDestroy && s.buildIndex == buildIndex && s.isLoaded)); }
         public static Scene CreateScene(string sceneName)
         {

@@ -11,8 +11,6 @@ namespace UnityEngine
         public static float time { get { return (float)(inFixed ? fixedTimeValue : timeValue); } }
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : deltaValue; } }
         public static float unscaledDeltaTime { get { return unscaledDeltaValue; } }
-        public static float unscaledTime { get { return (float)unscaledTimeValue; } }
-        public static float fixedTime { get { return (float)fixedTimeValue; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float realtimeSinceStartup { get { return (float)realtime; } }
         public static int frameCount { get; internal set; }

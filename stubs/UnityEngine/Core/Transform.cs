@@ -20,7 +20,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return GetLocalPosition(); } set { SetLocalPosition(value); } }
         public Quaternion localRotation { get { return lr; } set { lr = value; } }
         public Vector3 localScale { get { return ls; } set { ls = value; } }
-        public Vector3 localEulerAngles { get { return lr.eulerAngles; } set { lr = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -108,16 +107,12 @@ namespace UnityEngine
             return false;
         }
         internal List<Transform> Siblings { get { return parentTr != null ? parentTr.children : World.RootList(go); } }
-        public int GetSiblingIndex() { return Siblings.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             var s = Siblings;
             s.Remove(this);
             s.Insert(Math.Max(0, Math.Min(index, s.Count)), this);
         }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }

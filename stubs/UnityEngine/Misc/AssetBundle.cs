@@ -27,7 +27,6 @@ namespace UnityEngine
             return s;
         }
 
-        public static void ClearRegistry() { lock (registry) registry.Clear(); }
 
         /// <summary>The bundle registered for url, matched whole or by its last path segment (without query).</summary>
         internal static AssetBundle Serve(string url)
