@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
@@ -100,6 +101,28 @@ namespace Host
         }
 
         /// <summary>A box collider of a size, centred above the object's origin.</summary>
+        /// <summary>A UI element anchored to the top centre of its parent, at a position in pixels.</summary>
+        public static GameObject Ui(string name, Transform parent, Vector2 position, Vector2 size)
+        {
+            var go = Obj(name, parent);
+            var rect = go.AddComponent<RectTransform>();
+            rect.anchorMin = rect.anchorMax = new Vector2(0.5f, 1f);
+            rect.sizeDelta = size;
+            rect.anchoredPosition = position;
+            return go;
+        }
+
+        /// <summary>A button that calls onClick, with a text label (its name unless another is given).</summary>
+        public static Button UiButton(string name, Transform parent, Vector2 position, Action onClick, string label = null)
+        {
+            var go = Ui(name, parent, position, new Vector2(240f, 80f));
+            Add<Image>(go);
+            var button = Add<Button>(go);
+            button.onClick.AddListener(() => onClick());
+            Add<Text>(Ui("Label", go.transform, Vector2.zero, new Vector2(240f, 80f))).text = label ?? name;
+            return button;
+        }
+
         public static BoxCollider Box(GameObject go, Vector3 size)
         {
             var box = go.AddComponent<BoxCollider>();

@@ -76,27 +76,6 @@ namespace Host.Idle
             });
         }
 
-        /// <summary>A UI element on the canvas, anchored to the top of the screen at <paramref name="position"/> (pixels from the top centre).</summary>
-        static GameObject Ui(string name, Transform parent, Vector2 position, Vector2 size)
-        {
-            var go = Obj(name, parent);
-            var rect = go.AddComponent<RectTransform>();
-            rect.anchorMin = rect.anchorMax = new Vector2(0.5f, 1f);
-            rect.sizeDelta = size;
-            rect.anchoredPosition = position;
-            return go;
-        }
-
-        static Button UiButton(string name, Transform parent, Vector2 position, Action onClick)
-        {
-            var go = Ui(name, parent, position, new Vector2(200f, 80f));
-            Add<Image>(go);
-            var button = Add<Button>(go);
-            button.onClick.AddListener(() => onClick());
-            Add<Text>(Ui("Label", go.transform, Vector2.zero, new Vector2(200f, 80f))).text = name;
-            return button;
-        }
-
         static void UpgradeButton<TButton>(string name, Transform parent, Vector2 position, Action action) where TButton : UpgradeButton
         {
             TButton view = null;

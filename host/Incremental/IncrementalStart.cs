@@ -39,33 +39,6 @@ namespace Host.Incremental
             SceneManager.LoadScene(BootstrapScene);
         }
 
-        /// <summary>A UI element anchored to the top centre of its parent, at a position in pixels.</summary>
-        static GameObject Ui(string name, Transform parent, Vector2 position, Vector2 size)
-        {
-            var go = Obj(name, parent);
-            var rect = go.AddComponent<RectTransform>();
-            rect.anchorMin = rect.anchorMax = new Vector2(0.5f, 1f);
-            rect.sizeDelta = size;
-            rect.anchoredPosition = position;
-            return go;
-        }
-
-        static Button UiButton(string name, Transform parent, Vector2 position, Action onClick)
-        {
-            var go = Ui(name, parent, position, new Vector2(240f, 80f));
-            Add<Image>(go);
-            var button = Add<Button>(go);
-            button.onClick.AddListener(() => onClick());
-            return button;
-        }
-
-        static Text Label(Transform parent, string text)
-        {
-            var label = Add<Text>(Ui("Label", parent, Vector2.zero, new Vector2(240f, 80f)));
-            label.text = text;
-            return label;
-        }
-
         /// <summary>The dialogue's show and hide clips.</summary>
         static Animation DialogueAnimation(GameObject go)
         {
@@ -101,7 +74,6 @@ namespace Host.Incremental
             var collectDialogue = Add<CollectDialogue>(dialogue, "currencyTextTransform", currency.GetComponent<RectTransform>(),
                 "shine", Add<Image>(Ui("Shine", dialogue.transform, Vector2.zero, new Vector2(800f, 600f))));
             var collect = UiButton("Collect", dialogue.transform, new Vector2(0f, -500f), collectDialogue.Collect);
-            Label(collect.transform, "Collect");
 
             var levelUpView = Ui("LevelUp", root, new Vector2(0f, -900f), new Vector2(800f, 600f));
             DialogueAnimation(levelUpView);
@@ -111,22 +83,21 @@ namespace Host.Incremental
             var levelUp = Add<PlayerLevelUpController>(levelUpView, "levelUpTitles", So<StringsList>("strings", titles),
                 "delayNumbersIncrement", 0.3f, "incrementTime", 0.5f);
             var next = UiButton("Continue", levelUpView.transform, new Vector2(0f, -500f), levelUp.HideUIPanel);
-            Label(next.transform, "Continue");
             levelUpView.SetActive(false);
 
             var infoView = Ui("LevelInfo", root, new Vector2(0f, -900f), new Vector2(800f, 600f));
             var levelInfo = Add<LevelInfoPopup>(infoView);
-            Label(UiButton("Close", infoView.transform, new Vector2(0f, -500f), levelInfo.Dismiss).transform, "Close");
+            UiButton("Close", infoView.transform, new Vector2(0f, -500f), levelInfo.Dismiss);
             infoView.SetActive(false);
 
-            Label(UiButton("LevelButton", topBar.transform, new Vector2(400f, 0f), game.ShowLevelInfo).transform, "Level");
-            Label(UiButton("Play", root, new Vector2(0f, -1700f), game.Play).transform, "Play");
+            UiButton("LevelButton", topBar.transform, new Vector2(400f, 0f), game.ShowLevelInfo, "Level");
+            UiButton("Play", root, new Vector2(0f, -1700f), game.Play);
             var upgrades = Ui("Upgrades", root, new Vector2(0f, -1500f), new Vector2(1000f, 100f));
             var labels = new List<Text>();
             foreach (UpgradeId id in Enum.GetValues(typeof(UpgradeId)))
             {
                 int i = (int)id;
-                labels.Add(Label(UiButton(id.ToString(), upgrades.transform, new Vector2(-300f + 300f * i, 0f), () => game.BuyUpgrade(i)).transform, id.ToString()));
+                labels.Add(UiButton(id.ToString(), upgrades.transform, new Vector2(-300f + 300f * i, 0f), () => game.BuyUpgrade(i)).GetComponentInChildren<Text>());
             }
             var status = Add<Text>(Ui("Status", root, new Vector2(0f, -300f), new Vector2(800f, 60f)));
 
