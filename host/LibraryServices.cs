@@ -171,9 +171,13 @@ namespace Host
                 else if (path.StartsWith("/files/")) { Interlocked.Increment(ref fileFetches); answer = "content of " + path.Substring(7); type = "text/plain"; }
                 else { context.Response.StatusCode = 404; answer = ""; }
                 byte[] bytes = Encoding.UTF8.GetBytes(answer);
-                context.Response.ContentType = type;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                try
+                {
+                    context.Response.ContentType = type;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
+                }
+                catch (Exception) { return; } // the server was closed while a slow answer waited
             }
         }
 
