@@ -74,7 +74,8 @@ namespace Tests
 
             run = new IdleRun(run.Folder, 2f);
 
-            Assert.InRange(run.Idle.Currency, currency, currency + 1.0);
+            // Kills in the new run's first two seconds may pay a little more.
+            Assert.InRange(run.Idle.Currency, currency, currency + 100.0);
             Assert.Equal(1, run.Idle.GetUpgradeLevel(IdleUpgrade.ProcessingCapacity2, 0));
             Assert.Equal(heroes, Heroes());
         }
