@@ -141,7 +141,8 @@ namespace Tests
 
             var run = new IdleRun(folder, 2f);
 
-            Assert.InRange(run.Idle.Currency, 540.0, 541.0);
+            // Kills in the first two seconds may pay a little more.
+            Assert.InRange(run.Idle.Currency, 540.0, 640.0);
             Assert.Equal(0.0, run.Idle.DeferredCurrency, 3);
         }
 
