@@ -100,7 +100,6 @@ namespace Host
             });
         }
 
-        /// <summary>A box collider of a size, centred above the object's origin.</summary>
         /// <summary>A UI element anchored to the top centre of its parent, at a position in pixels.</summary>
         public static GameObject Ui(string name, Transform parent, Vector2 position, Vector2 size)
         {
@@ -112,17 +111,18 @@ namespace Host
             return go;
         }
 
-        /// <summary>A button that calls onClick, with a text label (its name unless another is given).</summary>
+        /// <summary>A button that calls onClick (when given), with a text label (its name unless another is given).</summary>
         public static Button UiButton(string name, Transform parent, Vector2 position, Action onClick, string label = null)
         {
             var go = Ui(name, parent, position, new Vector2(240f, 80f));
             Add<Image>(go);
             var button = Add<Button>(go);
-            button.onClick.AddListener(() => onClick());
+            if (onClick != null) button.onClick.AddListener(() => onClick());
             Add<Text>(Ui("Label", go.transform, Vector2.zero, new Vector2(240f, 80f))).text = label ?? name;
             return button;
         }
 
+        /// <summary>A box collider of a size, centred above the object's origin.</summary>
         public static BoxCollider Box(GameObject go, Vector3 size)
         {
             var box = go.AddComponent<BoxCollider>();

@@ -3,9 +3,7 @@ using System.Text;
 namespace Host
 {
     /// <summary>
-    /// One start of the game: registers its scenes and assets and loads the first scene. Each start is a
-    /// class in its own file; the program finds them by reflection, so a start whose file is not in the
-    /// build is simply missing.
+    /// One start of the game: registers its scenes and assets and loads the first scene.
     /// </summary>
     public interface IStart
     {

@@ -23,8 +23,6 @@ namespace Host
     {
         public string Name { get { return "library"; } }
 
-        LibraryInitialiser library;
-
         static void Print(string service, object result) { Console.WriteLine(service + ": " + result); }
 
         /// <summary>Runs frames (with real time passing, for the timers and threads) until done() holds.</summary>
@@ -40,7 +38,11 @@ namespace Host
 
         static void Frames(int count) { Until(() => --count < 0, "frames"); }
 
-        public void Build()
+        /// <summary>
+        /// Registers what the services load (the master mixer with its groups and volume parameters, a clip
+        /// "Beep", a text asset under "LibraryText") and loads the scene of the example's initialiser.
+        /// </summary>
+        public static LibraryInitialiser Load()
         {
             var mixer = new AudioMixer(AudioManager.MasterMixerName);
             mixer.AddGroup("Master");
@@ -51,9 +53,17 @@ namespace Host
             Engine.RegisterResource(AudioManager.MasterMixerName, mixer);
             Engine.RegisterResource("Beep", AudioClip.Create("Beep", 4410, 1, 44100, false));
             Engine.RegisterResource("LibraryText/readme", new TextAsset("extracted text") { name = "readme" });
+            LibraryInitialiser library = null;
             Engine.RegisterScene("Library", () => library = new GameObject("Library").AddComponent<LibraryInitialiser>());
             UnityEngine.SceneManagement.SceneManager.LoadScene("Library");
             Until(() => library != null && library.SceneManager != null && !library.SceneManager.Busy, "scene");
+            return library;
+        }
+
+        public void Build()
+        {
+            var library = Load();
+            var mixer = Resources.Load<AudioMixer>(AudioManager.MasterMixerName);
 
             // Notifications: a listener hears what is triggered.
             var listener = new NoteListener();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -36,53 +35,74 @@ namespace Host
                 }
             }
 
-            var starts = FindStarts();
+            var starts = Starts();
             if (startName == null)
             {
                 Console.WriteLine(Usage);
-                Console.WriteLine("starts in the build: " + string.Join(", ", starts.Keys));
+                Console.WriteLine("starts: " + string.Join(", ", starts.Keys));
                 return 1;
             }
             if (!starts.TryGetValue(startName, out IStart start))
             {
-                Console.Error.WriteLine("start '" + startName + "' is not in the build (in the build: " + string.Join(", ", starts.Keys) + ")");
+                Console.Error.WriteLine("unknown start '" + startName + "' (starts: " + string.Join(", ", starts.Keys) + ")");
                 return 1;
             }
 
             string prefs = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH");
             if (!string.IsNullOrEmpty(prefs)) Application.persistentDataPath = Path.GetFullPath(prefs);
             if (int.TryParse(Environment.GetEnvironmentVariable("UNITY_RANDOM_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
-            // The game is built for Android phones: the host plays one, portrait.
-            Application.platform = RuntimePlatform.Android;
-            Screen.width = 1080;
-            Screen.height = 1920;
-
+            PlayPhone();
             start.Build();
             Run(start, Console.In);
             if (!Engine.HasQuit) Engine.Quit();
             return 0;
         }
 
-        /// <summary>The starts compiled into this program, by name.</summary>
-        static Dictionary<string, IStart> FindStarts()
+        /// <summary>The starts, by name.</summary>
+        static Dictionary<string, IStart> Starts()
         {
             var starts = new Dictionary<string, IStart>(StringComparer.OrdinalIgnoreCase);
-            foreach (var type in Assembly.GetExecutingAssembly().GetTypes())
-                if (typeof(IStart).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
-                {
-                    var start = (IStart)Activator.CreateInstance(type);
-                    starts[start.Name] = start;
-                }
+            foreach (var start in new IStart[] { new Idle.IdleStart(), new Arcade.ArcadeStart(), new Incremental.IncrementalStart(), new LibraryStart() })
+                starts[start.Name] = start;
             return starts;
         }
 
-        static void Frames(IStart start, int count)
+        /// <summary>The game is built for Android phones: the host plays one, portrait.</summary>
+        public static void PlayPhone()
+        {
+            Application.platform = RuntimePlatform.Android;
+            Screen.width = 1080;
+            Screen.height = 1920;
+        }
+
+        /// <summary>Runs frames of 1/60 s, each followed by the start's own frame work.</summary>
+        public static void Frames(IStart start, int count)
         {
             for (int i = 0; i < count && !Engine.HasQuit; i++)
             {
                 Engine.Step(FrameTime);
                 start.Frame();
             }
+        }
+
+        /// <summary>A touch (and the mouse) down at a screen point for a frame, then up for a frame.</summary>
+        public static void Tap(IStart start, Vector2 point)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Began });
+            Input.SetMouse(point, true);
+            Frames(start, 1);
+            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Ended });
+            Input.SetMouse(point, false);
+            Frames(start, 1);
+        }
+
+        /// <summary>A key held for a frame, then released for a frame.</summary>
+        public static void Key(IStart start, KeyCode key)
+        {
+            Input.PressKey(key);
+            Frames(start, 1);
+            Input.ReleaseKey(key);
+            Frames(start, 1);
         }
 
         static void Run(IStart start, TextReader input)
@@ -117,20 +137,10 @@ namespace Host
                             Frames(start, 1);
                             break;
                         case "tap":
-                            var point = new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
-                            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Began });
-                            Input.SetMouse(point, true);
-                            Frames(start, 1);
-                            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Ended });
-                            Input.SetMouse(point, false);
-                            Frames(start, 1);
+                            Tap(start, new Vector2(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture)));
                             break;
                         case "key":
-                            var key = (KeyCode)Enum.Parse(typeof(KeyCode), rest, true);
-                            Input.PressKey(key);
-                            Frames(start, 1);
-                            Input.ReleaseKey(key);
-                            Frames(start, 1);
+                            Key(start, (KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                             break;
                         case "pause":
                             paused = true;

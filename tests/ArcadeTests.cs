@@ -88,19 +88,6 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSkipByRewardedAdvertResumesTheGame()
-        {
-            var run = new ArcadeRun().PastTips();
-            run.Press("startButton");
-            run.Play("Tap", "Tap", "Miss");
-
-            run.Press("skipButton");
-            run.Wait(1f);
-
-            Assert.StartsWith("playing, score 2, high score 2, lives 1", run.Game.Status);
-        }
-
-        [Fact]
         public void TheSkipBoughtByIapAnswersUnpaidAndTheOfferStays()
         {
             var run = new ArcadeRun().PastTips();

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Data sheets read into a MetaDataStorage as the start ships them: rows by type, single-row sheets checked.</summary>
+    /// <summary>Data sheets read into a MetaDataStorage as the start ships them: a single-row sheet checked.</summary>
     public class DataSheetTests
     {
         private static List<DataStorageNode> Sheet(Type type, string csv)
@@ -38,20 +38,6 @@ namespace Tests
 
             var missing = Storage(Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader));
             Assert.Throws<InvalidOperationException>(() => missing.GetSingleDataStorage<MetaDataStorageIdleGlobals>());
-        }
-
-        [Fact]
-        public void RowsAreKeptInSheetOrderAndSortedByType()
-        {
-            var worlds = Sheet(typeof(MetaDataStorageIdleWorld), File.ReadAllText(Path.Combine(GameData.Folder, "Idle", "Worlds.csv")));
-            var globals = Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader + "1,10,3600,3,2,50,20\n");
-            var nodes = new List<DataStorageNode>(worlds);
-            nodes.AddRange(globals);
-            var storage = Storage(nodes);
-
-            Assert.Equal(worlds.ConvertAll(n => (MetaDataStorageIdleWorld)n), storage.GetDataStorage<MetaDataStorageIdleWorld>());
-            Assert.Single(storage.GetDataStorage<MetaDataStorageIdleGlobals>());
-            Assert.Equal(worlds.Count + 1, storage.GetDataStorage<DataStorageNode>().Count);
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using DallaVo;
-using DallaVo.Hierarchy;
 using DallaVo.Io;
 using DallaVo.Io.Path;
 using UnityEngine;
@@ -13,18 +12,6 @@ namespace Tests
     /// <summary>FileManager: text and JSON written and read off the main thread, answered on it through the execution queue.</summary>
     public class FileTests
     {
-        private class FileInitialiser : Initialiser
-        {
-            public FileManager Files;
-            public ScreenCaptureManager Capture;
-            protected override void OnInitialise()
-            {
-                base.OnInitialise();
-                Files = AcquireManager<FileManager>();
-                Capture = AcquireManager<ScreenCaptureManager>();
-            }
-        }
-
         public class Save
         {
             public string name;
@@ -32,23 +19,10 @@ namespace Tests
             public BitField flags = new BitField(12);
         }
 
-        private static FileInitialiser Initialiser()
-        {
-            World.Fresh();
-            var initialiser = new GameObject("Initialiser").AddComponent<FileInitialiser>();
-            World.Frames(1);
-            return initialiser;
-        }
-
-        private static FileManager Start()
-        {
-            return Initialiser().Files;
-        }
-
         [Fact]
         public void TextIsWrittenThenReadBackOnTheMainThread()
         {
-            var files = Start();
+            var files = World.Manager<FileManager>();
             SystemPath path = SystemPath.PersistentDataPath.AppendRelativePath("notes/hello.txt");
             int main = Thread.CurrentThread.ManagedThreadId;
             bool written = false;
@@ -71,7 +45,7 @@ namespace Tests
         [Fact]
         public void JsonRoundTripsAndAMissingFileFails()
         {
-            var files = Start();
+            var files = World.Manager<FileManager>();
             SystemPath path = SystemPath.PersistentDataPath.AppendRelativePath("save.json");
             var save = new Save { name = "keep", scores = { 3, 5 } };
             save.flags[10] = true;
@@ -95,7 +69,7 @@ namespace Tests
         [Fact]
         public void ScreenshotsAreWrittenOneAfterAnother()
         {
-            ScreenCaptureManager capture = Initialiser().Capture;
+            ScreenCaptureManager capture = World.Manager<ScreenCaptureManager>();
             var written = new List<SystemPath>();
 
             capture.CaptureScreenshot("first", path => written.Add(path));
@@ -109,7 +83,7 @@ namespace Tests
         [Fact]
         public void AScreenshotIsSharedThroughTheDevicesChooser()
         {
-            ScreenCaptureManager capture = Initialiser().Capture;
+            ScreenCaptureManager capture = World.Manager<ScreenCaptureManager>();
             SystemPath shot = null;
             capture.CaptureScreenshot("share", path => shot = path);
             Assert.True(World.FramesUntil(() => shot != null));

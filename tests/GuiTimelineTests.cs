@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using DallaVo.NotificationManagement;
 using DallaVo.Gui;
@@ -78,11 +77,6 @@ namespace Tests
 
         private class CutsceneInitialiser : DallaVo.Hierarchy.SceneInitialiser { }
 
-        private static void ListenTo<T>(NotificationManager manager, INotificationListener listener, List<object> heard) where T : INotification
-        {
-            manager.Listen<T>(listener, notification => heard.Add(notification));
-        }
-
         [Fact]
         public void PlayablesSetAnimatorStatesAndTriggerTheTimelineNotification()
         {
@@ -104,11 +98,8 @@ namespace Tests
                 new SetAnimatorStatePlayableAsset.AnimatorStateReference { animator = new ExposedReference<Animator> { exposedName = "actor" }, stateName = "Bow" },
             };
             state.CreatePlayable(graph, director.gameObject);
-            var heard = new List<object>();
-            Type start = typeof(NotificationTriggerPlayableAsset).Assembly.GetType("NotificationTimelineStart");
-            Assert.NotNull(start);
-            typeof(GuiTimelineTests).GetMethod("ListenTo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                .MakeGenericMethod(start).Invoke(null, new object[] { initialiser.NotificationManager, new Listener(), heard });
+            var heard = new List<NotificationTimelineStart>();
+            initialiser.NotificationManager.Listen<NotificationTimelineStart>(new Listener(), notification => heard.Add(notification));
             var trigger = ScriptableObject.CreateInstance<NotificationTriggerPlayableAsset>();
             trigger.initialiser = new ExposedReference<DallaVo.Hierarchy.SceneInitialiser> { exposedName = "initialiser" };
             trigger.notification = NotificationTriggerPlayableAsset.NotificationType.TimelineStart;

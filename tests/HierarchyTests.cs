@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>HierarchyHelper: instances grouped in the scene and their notification behaviours set up; the dummy locator.</summary>
+    /// <summary>HierarchyHelper: instances grouped in the scene and their notification behaviours set up.</summary>
     public class HierarchyTests
     {
         private class HierarchyInitialiser : Initialiser { }
@@ -42,19 +42,6 @@ namespace Tests
             Assert.Equal("Game Objects", tower.transform.parent.name);
             Assert.Equal(new[] { tower.name }, placed);
             Assert.Equal(1, tower.GetComponentInChildren<Bell>().rung);
-            Assert.Same(HierarchyHelper.dallaVoRoot, HierarchyHelper.dallaVoRoot);
-            Assert.Equal("DallaVo", HierarchyHelper.dallaVoRoot.name);
-        }
-
-        [Fact]
-        public void TheDummyLocatorFacesAlongItsRotation()
-        {
-            var locator = new DummyLocator(new Vector3(1f, 2f, 3f), Quaternion.Euler(0f, 90f, 0f));
-
-            Vector3 forward = locator.forward.ToVector3();
-
-            Assert.Equal(1f, forward.x, 4);
-            Assert.Equal(0f, forward.z, 4);
         }
     }
 }

@@ -9,16 +9,11 @@ using UnityEngine;
 
 namespace Tests
 {
-    /// <summary>The idle start, played as an Android device, with the castle's managers at hand.</summary>
+    /// <summary>The idle start with the castle's managers at hand.</summary>
     internal class IdleRun : Run
     {
         public IdleRun(string folder = null, float seconds = 1f) : base(new IdleStart(), folder, seconds)
         {
-        }
-
-        protected override void Setup()
-        {
-            Application.platform = RuntimePlatform.Android;
         }
 
         public LevelManager Level { get { return LevelManager.Instance; } }

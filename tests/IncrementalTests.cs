@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using Host;
 using Host.Incremental;
 using MetaGame;
 using UnityEngine;
@@ -25,10 +26,7 @@ namespace Tests
                 Click("Canvas/Play");
                 for (int i = 0; i < taps; i++)
                 {
-                    Input.SetMouse(new Vector2(540f, 960f), true);
-                    Wait(0f);
-                    Input.SetMouse(new Vector2(540f, 960f), false);
-                    Wait(0f);
+                    Program.Tap(Start, new Vector2(540f, 960f));
                 }
                 Wait(12f);
             }

@@ -20,22 +20,9 @@ namespace Tests
         private static LibraryInitialiser Start()
         {
             World.Fresh();
-            LibraryInitialiser library = null;
-            Engine.RegisterScene("Library", () => library = new GameObject("Library").AddComponent<LibraryInitialiser>());
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Library");
-            Assert.True(Until(() => library != null && library.SceneManager != null && !library.SceneManager.Busy));
+            LibraryInitialiser library = LibraryStart.Load();
+            Assert.False(library.SceneManager.Busy);
             return library;
-        }
-
-        /// <summary>Frames with real time passing (threads and the server answer meanwhile) until the condition holds.</summary>
-        private static bool Until(Func<bool> condition, int frames = 600)
-        {
-            for (int i = 0; i < frames && !condition(); i++)
-            {
-                Engine.Step(1f / 60f);
-                Thread.Sleep(5);
-            }
-            return condition();
         }
 
         [Fact]
@@ -57,7 +44,7 @@ namespace Tests
                 Greeting echoed = null;
                 post.Send<Greeting>(response => echoed = response.Data, null);
 
-                Assert.True(Until(() => greeting != null && echoed != null));
+                Assert.True(World.FramesUntil(() => greeting != null && echoed != null));
                 Assert.Equal("hello tests", greeting.Text);
                 Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
                 Assert.Equal("xml", echoed.Text);
@@ -77,7 +64,7 @@ namespace Tests
                 Engine.RegisterScene("LibraryEnd", () => new GameObject("LibraryEnd").AddComponent<LibraryEndInitialiser>());
                 UnityEngine.SceneManagement.SceneManager.LoadScene("LibraryEnd");
 
-                Assert.True(Until(() => cancelled));
+                Assert.True(World.FramesUntil(() => cancelled));
                 Assert.False(answered);
             }
         }
@@ -101,7 +88,7 @@ namespace Tests
                 operation.responseAction += (message, transport, response) => reply = ((PingResponse)response).Reply;
                 session.SendMessageReceiveResponse<PingResponse>(command, operation);
 
-                Assert.True(Until(() => reply != null));
+                Assert.True(World.FramesUntil(() => reply != null));
                 Assert.StartsWith("pong to ", reply);
                 Assert.Equal(1, ((PingSession)session).processed);
             }
@@ -131,45 +118,31 @@ namespace Tests
                                 file.WriteAndDispose(response.RawBytes, new DefaultAsynchronousOperation(() => served = response.Content)), null);
                         }
                     });
-                    Assert.True(Until(() => served != null));
+                    Assert.True(World.FramesUntil(() => served != null));
                     Assert.Equal("content of logo.txt", served);
                 }
                 Assert.Equal(1, server.fileFetches);
             }
 
-            Engine.RegisterResource("TestText/readme", new TextAsset("extracted text") { name = "readme" });
             var extracted = SystemPath.PersistentDataPath.AppendRelativePath("Extracted").AppendRelativePath("readme");
-            library.Cache.ExtractAssets("Extracted", "TestText");
-            Assert.True(Until(() => DallaVo.Io.File.Exists(extracted)));
+            library.Cache.ExtractAssets("Extracted", "LibraryText");
+            Assert.True(World.FramesUntil(() => DallaVo.Io.File.Exists(extracted)));
             Assert.Equal("extracted text", DallaVo.Io.File.ReadAllText(extracted));
         }
 
         [Fact]
         public void AudioPlaysThroughHandlesAndNotificationsMutesByReasonAndFades()
         {
-            World.Fresh();
-            var mixer = new AudioMixer(AudioManager.MasterMixerName);
-            mixer.AddGroup("Master");
-            mixer.AddGroup("Master/MasterSfx");
-            mixer.AddGroup("Master/MasterMusic");
-            foreach (var parameter in new[] { AudioManager.MasterVolumeParameterKey, AudioManager.MasterSfxVolumeParameterKey, AudioManager.MasterMusicVolumeParameterKey })
-            {
-                mixer.ExposeParameter(parameter, 0f);
-            }
-            Engine.RegisterResource(AudioManager.MasterMixerName, mixer);
-            Engine.RegisterResource("Beep", AudioClip.Create("Beep", 4410, 1, 44100, false));
-            LibraryInitialiser library = null;
-            Engine.RegisterScene("Library", () => library = new GameObject("Library").AddComponent<LibraryInitialiser>());
-            UnityEngine.SceneManagement.SceneManager.LoadScene("Library");
-            Assert.True(Until(() => library != null && library.SceneManager != null && !library.SceneManager.Busy));
+            var library = Start();
+            var mixer = Resources.Load<AudioMixer>(AudioManager.MasterMixerName);
 
             var handle = library.Audio.PlayAudioClip(new AudioClipProperties("Beep", 0f));
             bool completed = false;
             handle.onComplete += h => completed = true;
-            Assert.True(Until(() => handle.IsPlaying));
-            Assert.True(Until(() => completed));
+            Assert.True(World.FramesUntil(() => handle.IsPlaying));
+            Assert.True(World.FramesUntil(() => completed));
             library.NotificationManager.Trigger(new NotificationPlayAudioClip(new AudioClipProperties("Beep", 0f), null, 0f));
-            Assert.True(Until(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying)));
+            Assert.True(World.FramesUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying)));
 
             AudioManager.SetCategoryMuted(AudioManager.AudioCategory.Sfx, "advert", true);
             AudioManager.SetCategoryMuted(AudioManager.AudioCategory.Sfx, "call", true);
@@ -182,7 +155,7 @@ namespace Tests
 
             bool faded = false;
             library.Audio.SetMixerParameterFloat(AudioManager.MasterMixerName, AudioManager.MasterMusicVolumeParameterKey, -20f, 40f, () => faded = true);
-            Assert.True(Until(() => faded));
+            Assert.True(World.FramesUntil(() => faded));
             mixer.GetFloat(AudioManager.MasterMusicVolumeParameterKey, out float music);
             Assert.Equal(-20f, music, 3);
         }
@@ -197,7 +170,7 @@ namespace Tests
             long best = -1;
             scores.QueryPlayerHighScore("high_score", score => best = ((StandInSocialPlatform.Score)score).value);
 
-            Assert.True(Until(() => best >= 0, 60));
+            Assert.True(World.FramesUntil(() => best >= 0));
             Assert.Equal(120, best);
         }
 
@@ -216,25 +189,15 @@ namespace Tests
             library.AssetManager.LoadAsset("Texts/absent", failing, group);
             Assert.Null(loaded);
 
-            Assert.True(Until(() => groupDone, 60));
+            Assert.True(World.FramesUntil(() => groupDone));
             Assert.Equal("hello asset", loaded);
             Assert.NotNull(missing);
-        }
-
-        private class BundleInitialiser : DallaVo.Hierarchy.Initialiser
-        {
-            public DallaVo.AssetManagement.AssetBundleManager Bundles;
-            protected override void OnInitialise()
-            {
-                base.OnInitialise();
-                Bundles = AcquireManager<DallaVo.AssetManagement.AssetBundleManager>();
-            }
         }
 
         [Fact]
         public void BundlesAreFetchedFromTheBaseUrlAndAssetsFoundThroughTheMapping()
         {
-            World.Fresh();
+            var bundles = World.Manager<DallaVo.AssetManagement.AssetBundleManager>();
             Engine.RegisterResource("Configuration/AppConfig", Build.So<DallaVo.ApplicationConfiguration>("currentPlatform", DallaVo.ApplicationConfiguration.Platform.Android));
             var manifest = new AssetBundleManifest();
             manifest.Add("assetbundle_mapping", Hash128.Parse("01"));
@@ -245,18 +208,15 @@ namespace Tests
             AssetBundle.Register("Android").Add("AssetBundleManifest", manifest);
             AssetBundle.Register("assetbundle_mapping").Add("data_assetbundle_mapping", mapping);
             AssetBundle.Register("heroes").Add("Assets/Prefabs/hero.prefab", hero);
-            var initialiser = new GameObject("Initialiser").AddComponent<BundleInitialiser>();
-            World.Frames(1);
-            var bundles = initialiser.Bundles;
 
             bundles.Setup("http://bundles.test/", 0);
-            Assert.True(Until(() => bundles.Ready, 120));
+            Assert.True(World.FramesUntil(() => bundles.Ready));
             Assert.True(bundles.ContainsAsset("hero"));
             Assert.False(bundles.ContainsAsset("villain"));
             GameObject loaded = null;
             bundles.LoadAsset("hero", new DefaultAsynchronousOperation<GameObject>(asset => loaded = asset));
 
-            Assert.True(Until(() => loaded != null, 120));
+            Assert.True(World.FramesUntil(() => loaded != null));
             Assert.Same(hero, loaded);
         }
 
@@ -273,7 +233,7 @@ namespace Tests
             names.Add("a");
             names.Add("b");
             cache.LoadAssets(names, new DefaultAsynchronousOperation<System.Collections.Generic.Dictionary<string, UnityEngine.Object>>(assets => loaded = assets));
-            Assert.True(Until(() => loaded != null, 60));
+            Assert.True(World.FramesUntil(() => loaded != null));
             Assert.Equal(new[] { "a", "b" }, loaded.Keys.OrderBy(k => k));
             Assert.Equal("B", cache.GetAsset<TextAsset>("b").text);
 
@@ -282,7 +242,7 @@ namespace Tests
             names.Add("a");
             names.Add("c");
             cache.LoadAssets(names, new DefaultAsynchronousOperation<System.Collections.Generic.Dictionary<string, UnityEngine.Object>>(assets => loaded = assets));
-            Assert.True(Until(() => loaded != null, 60));
+            Assert.True(World.FramesUntil(() => loaded != null));
 
             Assert.Equal(new[] { "c" }, loaded.Keys);
             Assert.True(cache.Contains("a") && cache.Contains("c"));

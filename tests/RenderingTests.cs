@@ -13,28 +13,10 @@ namespace Tests
     /// <summary>The RenderManager: render-to-texture rigs and mesh projectors, reference-counted.</summary>
     public class RenderingTests
     {
-        private class RenderInitialiser : Initialiser
-        {
-            public RenderManager Render;
-            protected override void OnInitialise()
-            {
-                base.OnInitialise();
-                Render = AcquireManager<RenderManager>();
-            }
-        }
-
-        private static RenderManager Start()
-        {
-            World.Fresh();
-            var initialiser = new GameObject("Initialiser").AddComponent<RenderInitialiser>();
-            World.Frames(1);
-            return initialiser.Render;
-        }
-
         [Fact]
         public void ARenderToTextureRigIsBuiltOnceWhileAcquiredAndFramesItsPrefab()
         {
-            RenderManager render = Start();
+            RenderManager render = World.Manager<RenderManager>();
             GameObject model = Build.Prefab("Model", go =>
             {
                 go.AddComponent<MeshFilter>().sharedMesh = MeshHelper.GenerateCuboid(new Vector3(2f, 4f, 1f), Vector3.zero, Normal.up);
@@ -67,7 +49,7 @@ namespace Tests
         [Fact]
         public void MeshProjectorsTurnTheDepthTextureOnWhileAnyIsRegistered()
         {
-            RenderManager render = Start();
+            RenderManager render = World.Manager<RenderManager>();
             var camera = new GameObject("Main Camera").AddComponent<Camera>();
             render.SetMainCamera(camera);
             var go = new GameObject("Projector");

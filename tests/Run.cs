@@ -15,17 +15,10 @@ namespace Tests
         {
             Folder = World.Fresh(folder);
             Start = start;
-            UnityEngine.Screen.width = 1080;
-            UnityEngine.Screen.height = 1920;
+            Program.PlayPhone();
             UnityEngine.Random.InitState(7);
-            Setup();
             Start.Build();
             Wait(seconds);
-        }
-
-        /// <summary>What the run needs before its start is built.</summary>
-        protected virtual void Setup()
-        {
         }
 
         public void Wait(float seconds)
@@ -37,8 +30,7 @@ namespace Tests
         {
             for (int i = 0; i < Mathf.Max(1, Mathf.RoundToInt(seconds * 60f)) && !condition(); i++)
             {
-                Engine.Step(1f / 60f);
-                Start.Frame();
+                Program.Frames(Start, 1);
             }
             return condition();
         }
@@ -63,23 +55,15 @@ namespace Tests
             Wait(0.1f);
         }
 
+        /// <summary>A tap on a point of the world, as the host's "tap" at its screen point.</summary>
         public void Tap(Vector3 world)
         {
-            Vector2 point = Camera.main.WorldToScreenPoint(world);
-            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Began });
-            Input.SetMouse(point, true);
-            Wait(0f);
-            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Ended });
-            Input.SetMouse(point, false);
-            Wait(0f);
+            Program.Tap(Start, Camera.main.WorldToScreenPoint(world));
         }
 
         public void Key(KeyCode key)
         {
-            Input.PressKey(key);
-            Wait(0f);
-            Input.ReleaseKey(key);
-            Wait(0f);
+            Program.Key(Start, key);
         }
     }
 }

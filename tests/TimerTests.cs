@@ -1,9 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.Threading;
-using DallaVo.Hierarchy;
 using DallaVo.Timing;
 using DallaVo.Timing.Timer;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -11,39 +10,20 @@ namespace Tests
     /// <summary>Timers through the TimingManager (fire, repeat, cancel, pause) and the trusted clock.</summary>
     public class TimerTests
     {
-        private class TimingInitialiser : Initialiser
-        {
-            public TimingManager Timing;
-            protected override void OnInitialise()
-            {
-                base.OnInitialise();
-                Timing = AcquireManager<TimingManager>();
-            }
-        }
-
-        private static TimingManager Start()
-        {
-            World.Fresh();
-            var initialiser = new GameObject("Initialiser").AddComponent<TimingInitialiser>();
-            World.Frames(1);
-            return initialiser.Timing;
-        }
-
         [Fact]
         public void OneShotFiresOnceAfterItsDurationAndACancelledOneNever()
         {
-            var timing = Start();
+            var timing = World.Manager<TimingManager>();
             int fired = 0, cancelledFired = 0;
             var timer = new OneShotTimer(TimeSpan.FromMilliseconds(80), new OneShotTimer.Callbacks(t => fired++));
             var cancelled = new OneShotTimer(TimeSpan.FromMilliseconds(40), new OneShotTimer.Callbacks(t => cancelledFired++));
+            var clock = Stopwatch.StartNew();
             timing.StartTimer(timer);
             timing.StartTimer(cancelled);
-
-            World.Frames(1);
-            Assert.Equal(0, fired);
             Assert.True(cancelled.Cancel());
 
-            Thread.Sleep(150);
+            Assert.True(World.FramesUntil(() => fired > 0));
+            Assert.True(clock.ElapsedMilliseconds >= 80);
             World.Frames(3);
 
             Assert.Equal(1, fired);
@@ -53,7 +33,7 @@ namespace Tests
         [Fact]
         public void FiniteRepeatFiresEachRepeatThenCompletes()
         {
-            var timing = Start();
+            var timing = World.Manager<TimingManager>();
             int fired = 0, completed = 0;
             var timer = new FiniteRepeatTimer(TimeSpan.FromMilliseconds(20), 2,
                 new FiniteRepeatTimer.Callbacks(t => fired++, t => completed++));
@@ -92,16 +72,18 @@ namespace Tests
 
             var quick = trusted.StartAcquisition();
             quick.Complete(1000000.0);
+            var sinceQuick = Stopwatch.StartNew();
             Assert.True(trusted.TryGetRealTime(out double real));
-            Assert.InRange(real, 1000000.0, 1000000.5);
+            Assert.InRange(real, 1000000.0, 1000000.01 + sinceQuick.Elapsed.TotalSeconds);
 
+            // A slower round trip is less precise: its answer is not taken.
             var slow = trusted.StartAcquisition();
             Thread.Sleep(300);
             slow.Complete(5000000.0);
             Assert.True(trusted.TryGetRealTime(out real));
-            Assert.InRange(real, 1000000.0, 1000001.0);
+            Assert.InRange(real, 1000000.0, 1000000.01 + sinceQuick.Elapsed.TotalSeconds);
 
-            Assert.InRange(trusted.synchronisedMonotonicNow.ToUnix().TotalSeconds, 1000000.0, 1000001.0);
+            Assert.InRange(trusted.synchronisedMonotonicNow.ToUnix().TotalSeconds, 1000000.0, 1000000.01 + sinceQuick.Elapsed.TotalSeconds);
         }
     }
 }

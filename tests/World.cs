@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using DallaVo;
+using DallaVo.Hierarchy;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +37,27 @@ namespace Tests
             return folder;
         }
 
+        /// <summary>A fresh world with an initialiser that acquires <typeparamref name="TManager"/>, as a scene's
+        /// initialiser acquires the managers it uses; returns the manager once the initialiser has run.</summary>
+        public static TManager Manager<TManager>() where TManager : BaseManager, new()
+        {
+            Fresh();
+            var initialiser = new GameObject("Initialiser").AddComponent<ManagerInitialiser<TManager>>();
+            Frames(1);
+            return initialiser.Manager;
+        }
+
+        private class ManagerInitialiser<TManager> : Initialiser where TManager : BaseManager, new()
+        {
+            public TManager Manager;
+
+            protected override void OnInitialise()
+            {
+                base.OnInitialise();
+                Manager = AcquireManager<TManager>();
+            }
+        }
+
         public static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
@@ -43,10 +66,12 @@ namespace Tests
             }
         }
 
-        /// <summary>Runs frames until the condition holds (or the limit passes); returns the condition.</summary>
-        public static bool FramesUntil(Func<bool> condition, int limit = 600)
+        /// <summary>Runs frames, with real time passing for threads, timers and the local server, until the
+        /// condition holds or ten seconds have passed; returns the condition.</summary>
+        public static bool FramesUntil(Func<bool> condition)
         {
-            for (int i = 0; i < limit && !condition(); i++)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition() && clock.Elapsed.TotalSeconds < 10)
             {
                 Engine.Step(1f / 60f);
                 System.Threading.Thread.Sleep(1);

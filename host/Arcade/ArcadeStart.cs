@@ -33,8 +33,6 @@ namespace Host.Arcade
 
         public void Build()
         {
-            // The game targets Android: the locale comes through Java interop there.
-            Application.platform = RuntimePlatform.Android;
             TemplateResources.Register();
             Configure(RuntimeConfiguration.GetInstance());
 
@@ -144,28 +142,20 @@ namespace Host.Arcade
             var canvas = Obj("GameCanvas", game.transform);
             Add<Canvas>(canvas);
             Add<Text>(Obj("Score", canvas.transform));
-            foreach (var name in new[] { "Tap", "Miss", "Bonus" }) UiButton(name, canvas.transform, null);
+            foreach (var name in new[] { "Tap", "Miss", "Bonus" }) UiButton(name, canvas.transform, Vector2.zero, null);
 
             keyboard = Obj("Keyboard");
             Add<Canvas>(keyboard);
             for (char c = 'A'; c <= 'Z'; c++)
             {
                 string letter = c.ToString();
-                UiButton(letter, keyboard.transform, () => typed.Append(letter));
+                UiButton(letter, keyboard.transform, Vector2.zero, () => typed.Append(letter));
             }
-            UiButton("Space", keyboard.transform, () => typed.Append(' '));
-            UiButton("Delete", keyboard.transform, () => typed.Length = Math.Max(0, typed.Length - 1));
-            UiButton("Done", keyboard.transform, () => TouchScreenKeyboard.HostSubmit(typed.ToString()));
-            UiButton("Cancel", keyboard.transform, TouchScreenKeyboard.HostCancel);
+            UiButton("Space", keyboard.transform, Vector2.zero, () => typed.Append(' '));
+            UiButton("Delete", keyboard.transform, Vector2.zero, () => typed.Length = Math.Max(0, typed.Length - 1));
+            UiButton("Done", keyboard.transform, Vector2.zero, () => TouchScreenKeyboard.HostSubmit(typed.ToString()));
+            UiButton("Cancel", keyboard.transform, Vector2.zero, TouchScreenKeyboard.HostCancel);
             keyboard.SetActive(false);
-        }
-
-        static void UiButton(string name, Transform parent, Action onClick)
-        {
-            var go = Obj(name, parent);
-            Add<Image>(go);
-            var button = Add<Button>(go);
-            if (onClick != null) button.onClick.AddListener(() => onClick());
         }
 
         /// <summary>The on-screen keyboard shows while the game has it open (it starts empty); the store's cells get names.</summary>

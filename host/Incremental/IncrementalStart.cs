@@ -29,8 +29,6 @@ namespace Host.Incremental
 
         public void Build()
         {
-            // The game targets Android: the language comes from java.util.Locale.
-            Application.platform = RuntimePlatform.Android;
             TemplateResources.Register();
             Panels.Register(TapMiniGame.PanelName, typeof(UiDataPanelIncremental));
             Engine.RegisterScene(GameScene, BuildGameScene);

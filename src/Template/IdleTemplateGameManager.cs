@@ -1214,6 +1214,7 @@ namespace Template
             if (duration > 0)
             {
                 DeferredCurrencyChange reward = UpdateOfflineEarnings(OfflineTime, duration);
+                LogCurrencySource("Offline", duration.ToString(), reward.Amount);
                 if (duration >= Globals.minimumOfflineTime)
                 {
                     OnOnline?.Invoke(duration, reward);
@@ -1222,7 +1223,6 @@ namespace Template
                 {
                     reward.Release();
                 }
-                LogCurrencySource("Offline", duration.ToString(), reward.Amount);
             }
         }
 

@@ -20,15 +20,12 @@ public class IronSourceAdvertPlatform : IAdvertPlatform
     readonly HashSet<AdType> displaying = new HashSet<AdType>();
     readonly HashSet<AdType> hidden = new HashSet<AdType>();
     readonly List<Action> pending = new List<Action>();
-    readonly List<string> testDevices = new List<string>();
-    string userId;
-    bool ageConfirmed, consentGiven, paused;
-    BannerPosition bannerPosition;
 
+    // Consent, banner position, test devices, user id and pauses only matter to a real network.
     public bool? GdprApplicable { get { return null; } }
-    public bool GdprAgeConfirmed { set { ageConfirmed = value; } }
-    public bool GdprConsentGiven { set { consentGiven = value; } }
-    public BannerPosition BannerPosition { set { bannerPosition = value; } }
+    public bool GdprAgeConfirmed { set { } }
+    public bool GdprConsentGiven { set { } }
+    public BannerPosition BannerPosition { set { } }
     public bool Initialised { get; private set; }
 
     public event Action<AdType, bool> AvailabilityEvent;
@@ -56,9 +53,9 @@ public class IronSourceAdvertPlatform : IAdvertPlatform
         return true;
     }
 
-    public void AddTestDevice(AdTestDeviceType deviceType, string deviceId) { testDevices.Add(deviceId); }
+    public void AddTestDevice(AdTestDeviceType deviceType, string deviceId) { }
 
-    public void SetUserId(string userId) { this.userId = userId; }
+    public void SetUserId(string userId) { }
 
     /// <summary>Delivers the answers due since the last frame.</summary>
     public void Update()
@@ -68,7 +65,7 @@ public class IronSourceAdvertPlatform : IAdvertPlatform
         foreach (var answer in due) answer();
     }
 
-    public void OnApplicationPause(bool paused) { this.paused = paused; }
+    public void OnApplicationPause(bool paused) { }
 
     public void RequestGdprConsent(Action onComplete)
     {

@@ -42,7 +42,6 @@ public class StandInSocialPlatform : SocialScorePlatform
     /// <summary>A reported score.</summary>
     public class Score : IScore
     {
-        public string leaderboardID;
         public long value;
     }
 
@@ -57,7 +56,6 @@ public class StandInSocialPlatform : SocialScorePlatform
         public bool authenticated { get { return false; } }
         public bool underage { get { return false; } }
         public void Authenticate(Action<bool> callback) { callback(false); }
-        public void Authenticate(Action<bool, string> callback) { callback(false, "no sign-in service"); }
         public void LoadFriends(Action<bool> callback) { callback(false); }
     }
 
@@ -107,7 +105,7 @@ public class StandInSocialPlatform : SocialScorePlatform
         public void ReportScore(long score, string board, Action<bool> callback)
         {
             if (!scores.TryGetValue(board ?? "", out var list)) scores[board ?? ""] = list = new List<Score>();
-            list.Add(new Score { leaderboardID = board, value = score });
+            list.Add(new Score { value = score });
             callback(true);
         }
         public void ShowAchievementsUI() { }

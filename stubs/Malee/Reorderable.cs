@@ -9,15 +9,8 @@ namespace Malee
     /// <summary>Draws the marked array as a reorderable list in the editor.</summary>
     public class ReorderableAttribute : PropertyAttribute
     {
-        public string headerName;
-        public string elementNameProperty;
-        public string elementIconPath;
-
         public ReorderableAttribute(string headerName, string elementNameProperty, string elementIconPath)
         {
-            this.headerName = headerName;
-            this.elementNameProperty = elementNameProperty;
-            this.elementIconPath = elementIconPath;
         }
     }
 

@@ -13,10 +13,6 @@ namespace TMPro
     [Flags]
     public enum FontStyles
     {
-        Normal = 0,
-        Bold = 1,
-        Italic = 2,
-        Underline = 4
     }
 
     /// <summary>A font asset of TextMesh Pro.</summary>

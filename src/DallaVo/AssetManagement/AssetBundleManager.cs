@@ -268,7 +268,7 @@ namespace DallaVo.AssetManagement
 						{
 							loadRequestMap.Remove(assetName);
 						}
-						return;
+						break;
 					}
 				}
 			}

@@ -282,7 +282,7 @@ namespace DallaVo.Maths
 			return Angle.Acos(Normal.Dot(normal1, normal2));
 		}
 
-		public static Angle CalculateAngleBetween(Vector3 vector1, Vector2 vector2)
+		public static Angle CalculateAngleBetween(Vector3 vector1, Vector3 vector2)
 		{
 			Normal normal1 = Normal.FromNonNormalisedVector(vector1);
 			Normal normal2 = Normal.FromNonNormalisedVector(vector2);

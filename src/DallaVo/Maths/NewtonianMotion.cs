@@ -37,7 +37,7 @@ namespace DallaVo.Maths
                 time -= deltaT;
             }
 
-            position = position + (velocity * deltaT);
+            position = position + (velocity * time);
             return position;
         }
 

@@ -53,7 +53,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void Stop() { foreach (var s in AllStates()) s.Stop(); }
 
         /// <summary>Samples the states at their current times; curves are not applied here, so this changes nothing.</summary>
         public void Sample() { }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Loop = 2, PingPong = 4, ClampForever = 8 }
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 

@@ -27,7 +27,6 @@ namespace UnityEngine
             if (i < 0) { keys.Add(name); values.Add(value); } else values[i] = value;
         }
 
-        public float GetFloat(string name) { int i = keys.IndexOf(name); return i < 0 ? 0f : values[i]; }
     }
 
     public sealed class Shader : Object

@@ -11,7 +11,6 @@ namespace UnityEngine
         Material shared;
         [NonSerialized] bool ownMaterial;
 
-        public bool enabled { get; set; } = true;
         public bool receiveShadows { get; set; } = true;
         public ShadowCastingMode shadowCastingMode { get; set; } = ShadowCastingMode.On;
         public LightProbeUsage lightProbeUsage { get; set; } = LightProbeUsage.BlendProbes;

@@ -29,8 +29,6 @@ namespace UnityEngine
             }
         }
 
-        public void Play() { PlayDelayed(0f); }
-
         public void PlayDelayed(float delay)
         {
             if (clip == null) return;

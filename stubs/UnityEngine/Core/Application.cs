@@ -1,8 +1,7 @@
 // Stands in for UnityEngine.Application and RuntimePlatform:
 // a desktop player on the machine it runs on; persistentDataPath from UNITY_PERSISTENT_DATA_PATH or a
-// host setting; OpenURL only records the address.
+// host setting; OpenURL opens nothing (there is no browser).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -10,8 +9,7 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13
     }
 
     public static class Application
@@ -47,20 +45,14 @@ namespace UnityEngine
         public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Data"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
-        /// <summary>The addresses OpenURL was asked to open, in order.</summary>
-        public static readonly List<string> OpenedUrls = new List<string>();
-        public static void OpenURL(string url) { OpenedUrls.Add(url); }
+        public static void OpenURL(string url) { }
 
         /// <summary>Off Android, iOS and Windows Store the identifier is not supported: false, and no callback.</summary>
         public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod) { return false; }
 
-        public static void Quit() { Engine.Quit(); }
-        public static void Quit(int exitCode) { Engine.Quit(); }
-
         internal static void Reset()
         {
             isPlayingValue = true;
-            OpenedUrls.Clear();
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.Events: UnityAction delegates and UnityEvent with runtime listeners
-// (AddListener/RemoveListener/RemoveAllListeners/Invoke). Runtime listeners are not serialized, so
+// (AddListener/Invoke). Runtime listeners are not serialized, so
 // Instantiate does not copy them, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -16,16 +16,13 @@ namespace UnityEngine.Events
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
         internal void Add(Delegate d) { (listeners ??= new List<Delegate>()).Add(d); }
-        internal void Remove(Delegate d) { listeners?.Remove(d); }
         internal Delegate[] Snapshot() { return listeners == null ? Array.Empty<Delegate>() : listeners.ToArray(); }
-        public void RemoveAllListeners() { listeners?.Clear(); }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
         public void Invoke() { foreach (UnityAction d in Snapshot()) d(); }
     }
 
@@ -33,7 +30,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> d in Snapshot()) d(arg0); }
     }
 }

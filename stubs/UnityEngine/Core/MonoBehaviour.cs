@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.MonoBehaviour: a script component whose messages (Awake, OnEnable, Start,
 // Update, ...) the frame loop finds by reflection, with coroutines.
-using System;
 using System.Collections;
 
 namespace UnityEngine

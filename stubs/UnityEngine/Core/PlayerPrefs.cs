@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.PlayerPrefs: int, float and string preferences kept in memory and written to
 // PlayerPrefs.json under Application.persistentDataPath on Save (and on quit).
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -43,7 +42,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Values[key] = "s:" + value; }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return TryGet(key, 'i', out var v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return TryGet(key, 'f', out var v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return TryGet(key, 's', out var v) ? v : defaultValue; }

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.SceneManagement (Scene, SceneManager, LoadSceneMode, LoadSceneParameters):
+// Stands in for UnityEngine.SceneManagement (Scene, SceneManager, LoadSceneMode):
 // scenes are built by code that the host registers (Engine.RegisterScene), plus the DontDestroyOnLoad scene.
 using System;
 using System.Collections.Generic;
@@ -11,7 +11,6 @@ namespace UnityEngine.SceneManagement
         static int nextHandle;
         internal readonly int handle = ++nextHandle;
         internal string name, path;
-        internal int buildIndex = -1;
         internal bool isLoaded, valid = true;
         internal readonly List<Transform> roots = new List<Transform>();
     }
@@ -24,8 +23,6 @@ namespace UnityEngine.SceneManagement
 
         public int handle { get { return data != null ? data.handle : 0; } }
         public string name { get { return data?.name; } set { if (data != null) data.name = value; } }
-        public string path { get { return data?.path ?? ""; } }
-        public int buildIndex { get { return data != null ? data.buildIndex : -1; } }
         public bool isLoaded { get { return data != null && data.isLoaded; } }
         public bool IsValid() { return data != null && data.valid; }
         public GameObject[] GetRootGameObjects() { var l = new List<GameObject>(); GetRootGameObjects(l); return l.ToArray(); }
@@ -43,21 +40,6 @@ namespace UnityEngine.SceneManagement
 
     /// <summary>Stands in for UnityEngine.SceneManagement.LoadSceneMode.</summary>
     public enum LoadSceneMode { Single = 0, Additive = 1 }
-
-    /// <summary>Stands in for UnityEngine.SceneManagement.LocalPhysicsMode.</summary>
-    [Flags] public enum LocalPhysicsMode { None = 0, Physics2D = 1, Physics3D = 2 }
-
-    /// <summary>Stands in for UnityEngine.SceneManagement.LoadSceneParameters.</summary>
-    public struct LoadSceneParameters
-    {
-        public LoadSceneMode loadSceneMode;
-        public LocalPhysicsMode localPhysicsMode;
-        public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; localPhysicsMode = LocalPhysicsMode.None; }
-        public LoadSceneParameters(LoadSceneMode mode, LocalPhysicsMode physicsMode) { loadSceneMode = mode; localPhysicsMode = physicsMode; }
-    }
-
-    /// <summary>Stands in for UnityEngine.SceneManagement.UnloadSceneOptions.</summary>
-    public enum UnloadSceneOptions { None = 0, UnloadAllEmbeddedSceneObjects = 1 }
 
     /// <summary>Stands in for UnityEngine.SceneManagement.SceneManager.</summary>
     public static class SceneManager
@@ -120,7 +102,6 @@ namespace UnityEngine.SceneManagement
             return new Scene(list[index]);
         }
         public static Scene GetSceneByName(string name) { return new Scene(scenes.Find(s => s != dontDestroy && (s.name == name || s.path == name))); }
-        public static Scene GetSceneByBuildIndex(int buildIndex) { return new Scene(scenes.Find(s => s != dontDestroy && s.buildIndex == buildIndex && s.isLoaded)); }
         public static Scene CreateScene(string sceneName)
         {
             var sd = new SceneData { name = sceneName, path = "", isLoaded = true };
@@ -130,14 +111,8 @@ namespace UnityEngine.SceneManagement
         public static void MoveGameObjectToScene(GameObject go, Scene scene) { World.MoveToScene(go, scene.data); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(Index(sceneName), mode, null); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode, null); }
-        public static Scene LoadScene(string sceneName, LoadSceneParameters parameters) { Queue(Index(sceneName), parameters.loadSceneMode, null); return default; }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(Index(sceneName), mode); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneParameters parameters) { return LoadSceneAsync(Index(sceneName), parameters.loadSceneMode); }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= builders.Count) { NotInBuild(sceneBuildIndex); return null; }
@@ -147,8 +122,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene, UnloadSceneOptions options) { return UnloadSceneAsync(scene); }
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
             if (!scene.IsValid() || !scene.isLoaded || sceneCount <= 1) { Debug.LogError("Unloading the last loaded scene or an invalid scene is not supported."); return null; }
@@ -173,7 +146,6 @@ namespace UnityEngine.SceneManagement
             if (index < 0 || index >= builders.Count) { NotInBuild(index); return; }
             pending.Add(allow =>
             {
-                if (op != null) op.progressValue = 0.9f;
                 if (op != null && !op.allowSceneActivation) throw new OperationCanceledException();
                 Load(index, mode);
                 op?.Complete();
@@ -198,7 +170,7 @@ namespace UnityEngine.SceneManagement
             var b = builders[index];
             if (mode == LoadSceneMode.Single)
                 foreach (var s in scenes.ToArray()) if (s != dontDestroy) Unload(s);
-            var sd = new SceneData { name = b.Key, path = "Assets/Scenes/" + b.Key + ".unity", buildIndex = index };
+            var sd = new SceneData { name = b.Key, path = "Assets/Scenes/" + b.Key + ".unity" };
             scenes.Add(sd);
             var outer = World.loadingScene;
             World.loadingScene = sd;

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         Skybox = 1,
         SolidColor = 2,
-        Depth = 3,
-        Nothing = 4,
     }
 
     [Flags]
@@ -18,8 +16,6 @@ namespace UnityEngine
     {
         None = 0,
         Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4,
     }
 
     public class Camera : Behaviour

@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount => touchList.Count;
-        public static Touch[] touches => touchList.ToArray();
         public static Touch GetTouch(int index) => touchList[index];
 
         public static bool GetMouseButton(int button) => mouseHeld[button];

@@ -5,16 +5,6 @@ namespace UnityEngine
     public enum TouchScreenKeyboardType
     {
         Default = 0,
-        ASCIICapable = 1,
-        NumbersAndPunctuation = 2,
-        URL = 3,
-        NumberPad = 4,
-        PhonePad = 5,
-        NamePhonePad = 6,
-        EmailAddress = 7,
-        Social = 9,
-        Search = 10,
-        DecimalPad = 11,
     }
 
     public class TouchScreenKeyboard
@@ -51,16 +41,6 @@ namespace UnityEngine
         public int characterLimit { get; set; }
         public TouchScreenKeyboardType type { get; private set; }
         public Status status { get; private set; }
-
-        public bool active
-        {
-            get { return open == this; }
-            set
-            {
-                if (value) open = this;
-                else if (open == this) { open = null; if (status == Status.Visible) status = Status.LostFocus; }
-            }
-        }
 
         /// <summary>Host: the user confirms the open keyboard with <paramref name="text"/>.</summary>
         public static void HostSubmit(string text)

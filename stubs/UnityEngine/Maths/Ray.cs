@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Ray (origin and unit direction).
-using System;
 
 namespace UnityEngine
 {

@@ -5,7 +5,7 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum UserState { Online = 0, OnlineAndAway = 1, OnlineAndBusy = 2, Offline = 3, Playing = 4 }
+    public enum UserState { Offline = 3 }
 
     public interface IUserProfile
     {
@@ -19,7 +19,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
         void LoadFriends(Action<bool> callback);
         IUserProfile[] friends { get; }
         bool authenticated { get; }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Physics: ray and sphere queries over the enabled colliders of active objects, and
 // the fixed step (Simulate) that moves Rigidbodies by their velocity and sends OnCollisionEnter/OnTriggerEnter
 // once for each pair of colliders that newly overlap (by their bounds). Overlapping bodies are not pushed apart.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,12 +31,6 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
             => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(ray, out _, maxDistance, layerMask);
-
         /// <summary>The nearest collider the ray enters within maxDistance.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -45,9 +38,6 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
 
         /// <summary>Every collider the ray enters within maxDistance, nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)

@@ -3,7 +3,6 @@
 // (a director, set on a graph with SetResolver) maps to a scene object.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Playables;
 
 namespace UnityEngine
 {
@@ -23,9 +22,7 @@ namespace UnityEngine
 
     public interface IExposedPropertyTable
     {
-        void SetReferenceValue(PropertyName id, Object value);
         Object GetReferenceValue(PropertyName id, out bool idValid);
-        void ClearReferenceValue(PropertyName id);
     }
 
     [Serializable]
@@ -55,6 +52,5 @@ namespace UnityEngine.Playables
 
         public void SetReferenceValue(PropertyName id, Object value) { references[id] = value; }
         public Object GetReferenceValue(PropertyName id, out bool idValid) { idValid = references.TryGetValue(id, out var v); return v; }
-        public void ClearReferenceValue(PropertyName id) { references.Remove(id); }
     }
 }

@@ -1,40 +1,25 @@
 // Stands in for UnityEngine.Playables.IPlayableBehaviour, PlayableBehaviour (the overridable callbacks a
-// graph calls), IPlayableAsset and PlayableAsset (an asset that creates playables in a graph).
+// graph calls) and PlayableAsset (an asset that creates playables in a graph).
 namespace UnityEngine.Playables
 {
     public interface IPlayableBehaviour
     {
-        void OnGraphStart(Playable playable);
-        void OnGraphStop(Playable playable);
-        void OnPlayableCreate(Playable playable);
-        void OnPlayableDestroy(Playable playable);
         void OnBehaviourPlay(Playable playable, FrameData info);
         void OnBehaviourPause(Playable playable, FrameData info);
-        void PrepareFrame(Playable playable, FrameData info);
         void ProcessFrame(Playable playable, FrameData info, object playerData);
     }
 
     public abstract class PlayableBehaviour : IPlayableBehaviour
     {
-        public virtual void OnGraphStart(Playable playable) { }
-        public virtual void OnGraphStop(Playable playable) { }
-        public virtual void OnPlayableCreate(Playable playable) { }
+        /// <summary>No graph is destroyed here, so nothing calls this; the game overrides it.</summary>
         public virtual void OnPlayableDestroy(Playable playable) { }
         public virtual void OnBehaviourPlay(Playable playable, FrameData info) { }
         public virtual void OnBehaviourPause(Playable playable, FrameData info) { }
-        public virtual void PrepareFrame(Playable playable, FrameData info) { }
         public virtual void ProcessFrame(Playable playable, FrameData info, object playerData) { }
     }
 
-    public interface IPlayableAsset
+    public abstract class PlayableAsset : ScriptableObject
     {
-        double duration { get; }
-        Playable CreatePlayable(PlayableGraph graph, GameObject owner);
-    }
-
-    public abstract class PlayableAsset : ScriptableObject, IPlayableAsset
-    {
-        public virtual double duration { get { return double.PositiveInfinity; } }
         public abstract Playable CreatePlayable(PlayableGraph graph, GameObject owner);
     }
 }

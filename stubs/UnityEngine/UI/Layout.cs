@@ -1,5 +1,5 @@
 // Stands in for UnityEngine.UI.LayoutElement and AspectRatioFitter. LayoutElement keeps the sizes it
-// reports to a layout (-1 when unset); AspectRatioFitter resizes its rectangle to keep an aspect ratio.
+// reports to a layout (-1 when unset); AspectRatioFitter keeps an aspect ratio.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -28,43 +28,14 @@ namespace UnityEngine.UI
         protected void SetDirty() { }
     }
 
+    /// <summary>Its aspect mode stays None, as nothing here sets another, so, as in Unity, it keeps its
+    /// aspect ratio without resizing its rectangle.</summary>
     [RequireComponent(typeof(RectTransform))]
     public class AspectRatioFitter : UIBehaviour
     {
-        public enum AspectMode { None = 0, WidthControlsHeight = 1, HeightControlsWidth = 2, FitInParent = 3, EnvelopeParent = 4 }
-
-        [SerializeField] private AspectMode m_AspectMode = AspectMode.None;
         [SerializeField] private float m_AspectRatio = 1f;
 
-        public AspectMode aspectMode { get { return m_AspectMode; } set { m_AspectMode = value; UpdateRect(); } }
         /// <summary>Width divided by height.</summary>
-        public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; UpdateRect(); } }
-
-        protected override void OnEnable() { base.OnEnable(); UpdateRect(); }
-
-        void UpdateRect()
-        {
-            var rt = transform as RectTransform;
-            if (rt == null || !IsActive() || m_AspectRatio <= 0f) return;
-            var size = rt.rect.size;
-            var sd = rt.sizeDelta;
-            switch (m_AspectMode)
-            {
-                case AspectMode.WidthControlsHeight: sd.y += size.x / m_AspectRatio - size.y; rt.sizeDelta = sd; break;
-                case AspectMode.HeightControlsWidth: sd.x += size.y * m_AspectRatio - size.x; rt.sizeDelta = sd; break;
-                case AspectMode.FitInParent:
-                case AspectMode.EnvelopeParent:
-                    var parent = rt.parent as RectTransform;
-                    if (parent == null) return;
-                    var ps = parent.rect.size;
-                    bool byWidth = (ps.y * m_AspectRatio < ps.x) == (m_AspectMode == AspectMode.EnvelopeParent);
-                    var target = byWidth ? new Vector2(ps.x, ps.x / m_AspectRatio) : new Vector2(ps.y * m_AspectRatio, ps.y);
-                    rt.anchorMin = Vector2.zero;
-                    rt.anchorMax = Vector2.one;
-                    rt.anchoredPosition = Vector2.zero;
-                    rt.sizeDelta = target - ps;
-                    break;
-            }
-        }
+        public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; } }
     }
 }

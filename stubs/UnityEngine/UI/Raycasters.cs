@@ -8,7 +8,6 @@ namespace UnityEngine.EventSystems
     public abstract class BaseRaycaster : UIBehaviour
     {
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-        public abstract Camera eventCamera { get; }
         /// <summary>Orders hits of different raycasters: higher first.</summary>
         public virtual int sortOrderPriority { get { return int.MinValue; } }
     }
@@ -28,7 +27,7 @@ namespace UnityEngine.UI
         }
 
         /// <summary>No camera for an overlay canvas (or a camera canvas without one); else the canvas camera, or the main one.</summary>
-        public override Camera eventCamera
+        private Camera eventCamera
         {
             get
             {

@@ -9,18 +9,17 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         [SerializeField] private RectTransform m_Content;
-        [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [System.NonSerialized] private Vector2 m_DragStartPointer, m_DragStartContent;
         [System.NonSerialized] private bool m_Dragging;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
 
-        RectTransform ViewRect { get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; } }
+        /// <summary>The viewport: with no viewport set, as here, Unity uses the scroll rect's own rectangle.</summary>
+        RectTransform ViewRect { get { return (RectTransform)transform; } }
 
         public Vector2 normalizedPosition
         {
