@@ -18,17 +18,6 @@ namespace Tests
 
             public ArcadeGameManager Game { get { return UnityEngine.Object.FindObjectOfType<ArcadeGameManager>(); } }
 
-            /// <summary>Taps through the tips that a first launch shows, back to the main menu.</summary>
-            public ArcadeRun PastTips()
-            {
-                for (int i = 0; i < 3; i++)
-                {
-                    Press("tapButton");
-                }
-                Wait(1f);
-                return this;
-            }
-
             public void Play(params string[] buttons)
             {
                 foreach (string button in buttons)
@@ -40,23 +29,9 @@ namespace Tests
         }
 
         [Fact]
-        public void AFirstLaunchShowsTheTipsPageByPage()
-        {
-            var run = new ArcadeRun();
-            Assert.Contains("pageNumber: text=\"1\"", run.Screen());
-            run.Press("tapButton");
-            Assert.Contains("pageNumber: text=\"2\"", run.Screen());
-            run.Press("tapButton");
-            run.Press("tapButton");
-            run.Wait(1f);
-            Assert.Contains("rootCanvasGroup: interactable=False", run.Screen());
-            Assert.Contains("startButton: [button]", run.Screen());
-        }
-
-        [Fact]
         public void AGameStartsFromTheMainMenuAndEndsBackOnItWithTheScoreKept()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             run.Press("startButton");
             run.Wait(1f);
             Assert.StartsWith("playing, score 0", run.Game.Status);
@@ -75,7 +50,7 @@ namespace Tests
         [Fact]
         public void TheContinueOfferResumesTheGameAfterARewardedAdvert()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             run.Press("startButton");
             run.Play("Tap", "Tap", "Miss");
             Assert.Contains("continueState: state=Skip|Continue|SkipIap", run.Screen());
@@ -90,7 +65,7 @@ namespace Tests
         [Fact]
         public void TheSkipBoughtByIapAnswersUnpaidAndTheOfferStays()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             run.Press("startButton");
             run.Play("Tap", "Miss");
 
@@ -106,7 +81,7 @@ namespace Tests
         [Fact]
         public void AnExtraLifeWonByAdvertGivesTheNextGameTwoLives()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             run.Press("extraLifeButton");
             run.Wait(1f);
             Assert.Contains("extraLifeSelector: state=Off", run.Screen());
@@ -121,7 +96,7 @@ namespace Tests
         [Fact]
         public void TheBonusOfferedInGamePaysAfterItsAdvert()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             run.Press("startButton");
             run.Play("Bonus");
             Assert.Contains("-- panel uiscene_bonus\n   rootCanvas: disabled=False", run.Screen().Replace("\r", ""));
@@ -135,7 +110,7 @@ namespace Tests
         [Fact]
         public void TheStoreSellsForSoftCurrencyOnlyWhatIsAffordableAndNotOwned()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             TemplateStoreManager store = UnityEngine.Object.FindObjectOfType<TemplateStoreManager>();
             Assert.Equal(100, store.Currency);
             run.Press("storeBasicButton");
@@ -163,7 +138,7 @@ namespace Tests
         [Fact]
         public void SettingsToggleSoundAndTheKeyboardEntersThePlayerName()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             run.Press("settingsButton");
             run.Press("soundButton");
             Assert.Contains("soundEnabledSelector: state=Off", run.Screen());
@@ -172,20 +147,21 @@ namespace Tests
             run.Press("nameButton");
             run.Wait(0.5f);
             Assert.True(TouchScreenKeyboard.visible);
-            foreach (string key in new[] { "Z", "O", "E", "Done" })
+            foreach (char key in "ZOEABCDEFGHIJ")
             {
                 run.Click("Keyboard/" + key);
             }
+            run.Click("Keyboard/Done");
             run.Wait(0.5f);
 
-            Assert.Equal("ZOE", run.Game.PlayerName);
-            Assert.Contains("nameText: text=\"ZOE\"", run.Screen());
+            Assert.Equal("ZOEABCDEFGHI", run.Game.PlayerName);
+            Assert.Contains("nameText: text=\"ZOEABCDEFGHI\"", run.Screen());
         }
 
         [Fact]
         public void GoingToTheBackgroundAfterARecordInASecondGameSchedulesTheNotifications()
         {
-            var run = new ArcadeRun().PastTips();
+            var run = new ArcadeRun();
             foreach (string[] game in new[] { new[] { "Tap", "Miss" }, new[] { "Tap", "Tap", "Miss" } })
             {
                 Engine.Pause(true);

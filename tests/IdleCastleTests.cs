@@ -121,11 +121,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ATapOnTheFieldShootsAndATapOnTheCastleOpensTheUpgradeMenu()
+        public void ATapOnTheFieldShootsATapOnAMonsterKillsItAndATapOnTheCastleOpensTheUpgradeMenu()
         {
             var run = new IdleRun(seconds: 2f);
             run.Tap(new Vector3(0f, 0f, 30f));
             Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<PlayerProjectile>());
+            Assert.True(run.WaitUntil(() => run.Alive().Any(m => m.transform.position.magnitude < 26f), 30f));
+            Monster monster = run.Alive().First(m => m.transform.position.magnitude < 26f);
+            run.Tap(monster.transform.position + Vector3.up);
+            Assert.True(run.WaitUntil(() => monster.IsDead(), 3f));
+            Assert.NotNull(monster.GetComponentInChildren<PlayerProjectile>());
 
             var menu = GameObject.Find("Canvas/UpgradeMenu").GetComponent<CanvasGroup>();
             Assert.False(menu.interactable);
@@ -160,6 +165,7 @@ namespace Tests
             run.Wait(0.1f);
             Assert.Equal(100, run.Level.GetPlayerCurrency());
             Assert.Equal(heroes + 1, UnityEngine.Object.FindObjectsOfType<Hero>().Length);
+            Assert.False(GameObject.Find("Canvas/UpgradeMenu/SpawnHeroButton").GetComponent<UnityEngine.UI.Button>().interactable);
         }
 
         [Fact]

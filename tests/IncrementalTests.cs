@@ -38,12 +38,22 @@ namespace Tests
         }
 
         [Fact]
-        public void TheCollectDialoguePaysTheRewardOrTwiceItAfterTheRewardedAdvert()
+        public void TheCollectDialoguePaysTheRewardOrTwiceItAfterTheRewardedAdvertOfferedAgainAfterACancel()
         {
             var run = new IncrementalRun();
             run.Round();
             long first = run.Reward();
             Assert.True(first > 0);
+            IronSourceAdvertPlatform.Result = IronSourceAdvertPlatform.DisplayResult.Cancel;
+            try
+            {
+                run.Press("collectDoubleButton");
+                run.Wait(2f);
+            }
+            finally
+            {
+                IronSourceAdvertPlatform.Result = IronSourceAdvertPlatform.DisplayResult.Complete;
+            }
             run.Click("Canvas/CollectDialogue/Collect");
             run.Wait(2f);
             Assert.Equal(first, run.Coins);

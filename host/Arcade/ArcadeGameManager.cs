@@ -11,7 +11,7 @@ namespace Host.Arcade
     /// buttons of its canvas (GameCanvas, shown while a game is on): Tap scores a point, Miss loses a life
     /// (the game fails when none is left), Bonus offers the bonus (a rewarded advert worth 10 points). An
     /// extra life won on the main menu gives one more life in the next game. The template shows the menu, the
-    /// continue offer, the store, settings and tips around it.
+    /// continue offer, the store and settings around it.
     /// </summary>
     public class ArcadeGameManager : TemplateGameManager
     {
@@ -20,7 +20,6 @@ namespace Host.Arcade
         int lives;
         bool extraLife;
         bool playing;
-        bool tipsShown;
         GameObject canvas;
         Text scoreText;
 
@@ -77,16 +76,6 @@ namespace Host.Arcade
             canvas.transform.Find("Bonus").GetComponent<Button>().onClick.AddListener(Bonus);
             UpdateView();
             Startup(null);
-        }
-
-        /// <summary>The first main menu of a player who never played shows the tips.</summary>
-        protected override void OnMainMenuLoad()
-        {
-            if (FirstPlay && !tipsShown)
-            {
-                tipsShown = true;
-                ShowStreakTips();
-            }
         }
 
         protected override void StartGame(StartGameReason reason)

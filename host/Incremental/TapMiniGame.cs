@@ -74,15 +74,13 @@ namespace Host.Incremental
         {
             ui = panel.PanelData;
             var profile = meta.ProfileManager;
-            // The ad platform behind the template's advert manager: the manager keeps it private.
-            var platform = (IAdvertPlatform)Build.Get(meta.AdvertManager, "platform");
 
             ui.collectCanvas.alpha.Value = 0f;
             ui.collectCanvas.interactable.Value = ui.collectCanvas.blocksRaycasts.Value = false;
             ui.levelUpCanvas.interactable.Value = ui.levelUpCanvas.blocksRaycasts.Value = false;
 
             scoreBar.Init(profile, ui);
-            collectDialogue.Init(meta, profile, platform, meta.AnalyticsManager, ui, coinCollector);
+            collectDialogue.Init(meta, profile, meta.AdvertManager.Platform, meta.AnalyticsManager, ui, coinCollector);
             // The dialogue's canvas group passes presses to its buttons only while it is interactable.
             ui.collectDoubleButton.pressEnabled.Value = false;
             ui.collectDoubleButton.pressedAction += () =>

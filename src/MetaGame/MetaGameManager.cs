@@ -84,6 +84,7 @@ namespace MetaGame
             currentScore = 0;
             pendingReward = 0;
             miniGameStartTime = Time.realtimeSinceStartup;
+            RequestAllAds();
             return new UpgradeLevels(ProfileManager);
         }
 

@@ -2095,7 +2095,7 @@ namespace Template
                 };
                 PanelData.nameButton.pressedAction += () =>
                 {
-                    gameManager.KeyboardManager.OpenKeyboard(gameManager.PlayerName, (name) => PanelData.nameText.text.Value = gameManager.PlayerName = name);
+                    gameManager.KeyboardManager.OpenKeyboard(gameManager.PlayerName, (name) => { gameManager.PlayerName = name; PanelData.nameText.text.Value = gameManager.PlayerName; });
                 };
             }
 
@@ -3055,7 +3055,7 @@ namespace Template
             UiManager.Load("uiscene_tips", this, operation, parentHandle, () => { }, false);
         }
 
-        protected void ShowStreakTips()
+        private void ShowStreakTips()
         {
             var tips = new List<Tip>();
             tips.Add(new Tip("loc_template_tip_title_0", "loc_template_tip_description_0"));

@@ -17,15 +17,17 @@ namespace DallaVo.DataManagement
     private Dictionary<string, string> textByKey;
 
     /// <summary>
-    /// Builds the key to text table for the language.
+    /// Builds the key to text table for the language: the whole code, then its language part (fr for
+    /// fr-fr), then the fallback.
     /// </summary>
     public void SetLanguage(string languageCode)
     {
       textByKey = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+      string language = languageCode.Split('-')[0];
 
       foreach (var node in GetDataStorage<LocalisationDataStorageNode>())
       {
-        string text = node.GetTranslation(languageCode) ?? node.GetTranslation(FallbackLanguageCode);
+        string text = node.GetTranslation(languageCode) ?? node.GetTranslation(language) ?? node.GetTranslation(FallbackLanguageCode);
 
         if (node.key != null && !string.IsNullOrEmpty(text))
         {

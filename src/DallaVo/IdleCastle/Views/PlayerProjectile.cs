@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace DallaVo.IdleCastle.Views
 {
-    public class PlayerProjectile : Projectile
+    public class PlayerProjectile : ArrowProjectile
     {
         // Start is called before the first frame update
         void Start()

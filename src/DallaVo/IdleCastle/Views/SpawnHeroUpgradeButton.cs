@@ -15,7 +15,7 @@ namespace DallaVo.IdleCastle.Views
         }
 
         private void Start() {
-            EnableButton(CheckIfSlotAvailable());
+            HandleSlots(CheckIfSlotAvailable());
         }
 
         private bool CheckIfSlotAvailable() {
@@ -25,7 +25,7 @@ namespace DallaVo.IdleCastle.Views
 
         public override void ButtonPressed() {
             base.ButtonPressed();
-            EnableButton(CheckIfSlotAvailable());
+            HandleSlots(CheckIfSlotAvailable());
         }
 
         protected override void OnDisable() {

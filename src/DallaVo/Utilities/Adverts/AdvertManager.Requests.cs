@@ -4,6 +4,8 @@ namespace DallaVo.Utilities.Adverts
 {
 	public abstract partial class AdvertManager
 	{
+		public IAdvertPlatform Platform { get { return platform; } }
+
 		private class Request
 		{
 			public readonly Action Complete;
