@@ -69,14 +69,15 @@ namespace Host
             return value == null || !(bool)Get(value, "Assigned") || (bool)Get(value, "Value");
         }
 
-        /// <summary>What a node shows: its text, its state, its assigned values; null when it shows nothing.</summary>
-        static string Describe(object node)
+        /// <summary>What a node shows: its text (as its populator put it on screen, when it has one), its state,
+        /// its assigned values; null when it shows nothing.</summary>
+        static string Describe(object node, string shown)
         {
             var parts = new List<string>();
             try
             {
                 if (node.GetType().GetProperty("AssignedText", Public) != null && (bool)Get(node, "Assigned"))
-                    parts.Add("text=" + Format(Get(node, "AssignedText")));
+                    parts.Add("text=" + Format(shown ?? Get(node, "AssignedText")));
                 if (node.GetType().GetProperty("TargetValue", Public) != null)
                     parts.Add("counting to " + Format(Get(node, "TargetValue")));
                 if (node.GetType().GetProperty("CurrentStateString", Public) != null)
@@ -111,6 +112,9 @@ namespace Host
                 var go = panel.Key.gameObject;
                 sb.AppendLine("-- panel " + go.scene.name + (go.activeInHierarchy ? "" : " (hidden)"));
                 // A list's element and its parts are the prototypes cells are cloned from: not on the screen.
+                var shown = new Dictionary<object, string>();
+                foreach (var populator in go.GetComponentsInChildren<DallaVo.Ui.UiPopulator>(true))
+                    if (populator.GetComponent<Text>() is Text t) shown[populator.Node] = t.text;
                 var prototypes = new HashSet<object>();
                 foreach (var node in panel.Value)
                     if (Get(node, "element") is object element)
@@ -121,7 +125,7 @@ namespace Host
                 foreach (var node in panel.Value)
                 {
                     if (prototypes.Contains(node)) continue;
-                    string text = Describe(node);
+                    string text = Describe(node, shown.TryGetValue(node, out string s) ? s : null);
                     if (text != null) sb.AppendLine("   " + NodeName(node) + ": " + text);
                 }
             }
@@ -129,7 +133,7 @@ namespace Host
             foreach (var canvas in UnityEngine.Object.FindObjectsOfType<Canvas>())
             {
                 foreach (var t in canvas.GetComponentsInChildren<Text>())
-                    lines.Add("   " + PathOf(t.transform) + ": " + Format(t.text));
+                    if (t.GetComponent<DallaVo.Ui.UiPopulator>() == null) lines.Add("   " + PathOf(t.transform) + ": " + Format(t.text));
                 foreach (var t in canvas.GetComponentsInChildren<TMP_Text>())
                     lines.Add("   " + PathOf(t.transform) + ": " + Format(t.text));
                 foreach (var b in canvas.GetComponentsInChildren<Button>())
@@ -150,22 +154,52 @@ namespace Host
             string panelName = null;
             int slash = name.IndexOf('/');
             if (slash > 0) { panelName = name.Substring(0, slash); name = name.Substring(slash + 1); }
-            var found = new List<object>();
+            var found = new List<KeyValuePair<object, string>>();
             foreach (var panel in Panels())
             {
                 if (panelName != null && panel.Key.gameObject.scene.name != panelName) continue;
                 foreach (var node in panel.Value)
-                    if (IsButton(node) && (NodeName(node) == name || (string)Get(node, "identifier") == name)) found.Add(node);
+                    if (IsButton(node) && (NodeName(node) == name || (string)Get(node, "identifier") == name))
+                        found.Add(new KeyValuePair<object, string>(node, Unreachable(panel.Key, panel.Value, (DallaVo.Ui.UiDataStorageNode)node)));
             }
-            var exact = found.FindAll(n => NodeName(n) == name);
+            var exact = found.FindAll(n => NodeName(n.Key) == name);
             if (exact.Count > 0) found = exact;
             if (found.Count == 0) { Console.WriteLine("no button '" + name + "' on the screen"); return; }
             if (found.Count > 1) Console.WriteLine("'" + name + "' names " + found.Count + " buttons; pressing the first");
-            var button = found[0];
+            var button = found[0].Key;
+            if (found[0].Value != null) { Console.WriteLine("button '" + name + "' " + found[0].Value); return; }
             if (!ButtonEnabled(button)) { Console.WriteLine("button '" + name + "' is disabled"); return; }
             var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left };
             foreach (var step in new[] { "OnPressedDown", "OnPressed", "OnPressedUp" })
                 button.GetType().GetMethod(step, Public).Invoke(button, new object[] { data });
+        }
+
+        /// <summary>Why the player cannot reach a button node, or null. A panel scene holds its parts under what
+        /// shows them, named after it: rootCanvas and rootCanvasGroup hold the whole panel, collectCanvas the
+        /// collect* nodes, and the toggle extraLifeSelector shows extraLifeButton.</summary>
+        static string Unreachable(Component panel, IList nodes, DallaVo.Ui.UiDataStorageNode button)
+        {
+            if (!panel.gameObject.activeInHierarchy) return "is in a hidden panel";
+            string id = button.identifier;
+            foreach (var node in nodes)
+            {
+                if (node is DallaVo.Ui.UiDataStorageNodeCanvas canvas && canvas.disabled.Assigned && canvas.disabled.Value && Holds(canvas.identifier, "Canvas", id))
+                    return "is in a hidden panel";
+                if (node is DallaVo.Ui.UiDataStorageNodeCanvasGroup group && group.interactable.Assigned && !group.interactable.Value
+                    && (Holds(group.identifier, "CanvasGroup", id) || Holds(group.identifier, "Canvas", id)))
+                    return "is in a canvas group that is not interactable";
+                if (node is DallaVo.Ui.UiDataStorageNodeSelectorToggle toggle && !toggle.CurrentBooleanState
+                    && (toggle.identifier == id + "Selector" || id.EndsWith("Button") && toggle.identifier == id.Substring(0, id.Length - 6) + "Selector"))
+                    return "is hidden";
+            }
+            return null;
+        }
+
+        static bool Holds(string container, string suffix, string id)
+        {
+            if (!container.EndsWith(suffix)) return false;
+            string prefix = container.Substring(0, container.Length - suffix.Length);
+            return prefix == "root" || id.StartsWith(prefix);
         }
 
         /// <summary>Taps a Unity Button by the path of its object (the whole path, or its end).</summary>

@@ -12,7 +12,8 @@ namespace Host
     /// The UI panel scenes in their plainest working form: a root with the UiPanel, its event system and
     /// canvas, and a UiDataStorage whose asset holds the panel's node (a UiDataStorageNodePanel) and one
     /// node for each node field it names (identifier = field name). Lists get a cell element holding the
-    /// panel's prototype nodes (the fields named with the cell prefix). Nothing draws them: show prints them.
+    /// panel's prototype nodes (the fields named with the cell prefix). Selectors and texts get their populators;
+    /// nothing draws them: show prints them.
     /// </summary>
     public static class Panels
     {
@@ -39,6 +40,8 @@ namespace Host
                 foreach (var node in nodes)
                     if (node is UiDataStorageNodeSelector selector && !IsPrototype(selector, nodes))
                         SelectorAnimation(selector, canvas.transform);
+                    else if (node is UiDataStorageNodeTextCommon text && !IsPrototype(text, nodes))
+                        TextPopulator(text, canvas.transform);
                 var storage = Build.Add<UiDataStorage>(root, "asset", GameData.Asset<UiDataStorageAsset>(nodes));
                 Build.Add<UiPanel>(root, "dataStorage", storage, "eventSystem", Build.Add<EventSystem>(eventSystem),
                     "canvases", new[] { canvas });
@@ -67,6 +70,15 @@ namespace Host
                 states.SetValue(state, i);
             }
             Build.Add<UiSelectorPopulatorAnimation>(go, "selectorData", selector, "animationObject", Build.Add<Animation>(go), "stateList", states);
+        }
+
+        /// <summary>The text node's populator on a Unity Text, as a panel scene has: it formats the node's text
+        /// each frame (which moves a count) and puts it on the Text.</summary>
+        static void TextPopulator(UiDataStorageNodeTextCommon node, Transform parent)
+        {
+            var go = Build.Obj(node.identifier, parent);
+            var populator = node is UiDataStorageNodeText ? typeof(UiTextPopulator) : typeof(UiRawTextPopulator);
+            Build.Add(go, populator, "textData", node, "text", Build.Add<UnityEngine.UI.Text>(go));
         }
 
         /// <summary>A node of the panel (with its own parts).</summary>

@@ -81,12 +81,7 @@ namespace Host.Incremental
 
             scoreBar.Init(profile, ui);
             collectDialogue.Init(meta, profile, meta.AdvertManager.Platform, meta.AnalyticsManager, ui, coinCollector);
-            // The dialogue's canvas group passes presses to its buttons only while it is interactable.
-            ui.collectDoubleButton.pressEnabled.Value = false;
-            ui.collectDoubleButton.pressedAction += () =>
-            {
-                if (ui.collectCanvas.interactable.Value) collectDialogue.CollectDouble();
-            };
+            ui.collectDoubleButton.pressedAction += collectDialogue.CollectDouble;
             meta.AdvertManager.OnAdvertAvailable += (adType, available) =>
             {
                 if (adType == AdType.VideoReward && collectDialogue.IsVisible) collectDialogue.OnRewardedAdReady();
