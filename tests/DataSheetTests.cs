@@ -28,10 +28,8 @@ namespace Tests
         [Fact]
         public void ASingleRowSheetMustHoldExactlyOneRow()
         {
-            var one = Storage(Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader + "1,10,3600,3,2,50,20\n"));
-            MetaDataStorageIdleGlobals globals = one.GetSingleDataStorage<MetaDataStorageIdleGlobals>();
-            Assert.Equal(3600, globals.maximumOfflineTime);
-            Assert.Equal(50.0, globals.initialCurrency);
+            List<DataStorageNode> one = Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader + "1,10,3600,3,2,50,20\n");
+            Assert.Same(one[0], Storage(one).GetSingleDataStorage<MetaDataStorageIdleGlobals>());
 
             var repeated = Storage(Sheet(typeof(MetaDataStorageIdleGlobals), GlobalsHeader + "1,10,3600,3,2,50,20\n2,10,60,3,2,50,20\n"));
             Assert.Throws<InvalidOperationException>(() => repeated.GetSingleDataStorage<MetaDataStorageIdleGlobals>());

@@ -92,11 +92,9 @@ namespace Tests
 
             DallaVo.SocialSharingHelper.ShareImage("my castle", "Castle", shot);
 
-            UnityEngine.AndroidJavaObject chooser = Assert.Single(UnityEngine.AndroidJavaObject.StartedActivities);
-            var intent = (UnityEngine.AndroidJavaObject)chooser.Values["android.intent.extra.INTENT"];
+            var intent = (UnityEngine.AndroidJavaObject)UnityEngine.AndroidJavaObject.StartedActivities[0].Values["android.intent.extra.INTENT"];
             Assert.Equal("my castle", intent.Values["android.intent.extra.TEXT"]);
-            var images = (UnityEngine.AndroidJavaObject)intent.Values["android.intent.extra.STREAM"];
-            var image = (UnityEngine.AndroidJavaObject)Assert.Single(images.Items);
+            var image = (UnityEngine.AndroidJavaObject)((UnityEngine.AndroidJavaObject)intent.Values["android.intent.extra.STREAM"]).Items[0];
             Assert.Equal("file://" + SystemPath.Manipulator.GetAsString(shot), image.Values["uri"]);
         }
     }

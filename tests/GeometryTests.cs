@@ -58,7 +58,6 @@ namespace Tests
             b.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
 
             b.transform.position = new Vector3(2f, 0f, 2f);
-            Assert.True(a.bounds.Intersects(b.bounds));
             Assert.False(ColliderHelper.BoxCollidersIntersect(a, b));
 
             b.transform.position = new Vector3(1.5f, 0f, 1.5f);

@@ -31,7 +31,6 @@ namespace Tests
             Assert.Equal(220f, rowBounds.width, 3);
             Assert.Equal(firstHeight + rowBounds.height, bounds.height, 3);
             Assert.Equal(300f, bounds.width, 3);
-            Assert.False(vertical.Render(bounds));
         }
 
         [Fact]

@@ -24,6 +24,16 @@ namespace Tests
             return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
         }
 
+        /// <summary>A new run whose monsters are killed until a level-up is available, with the currency and the level-up reward then.</summary>
+        private static IdleRun LevelUpAvailable(out double currency, out double reward)
+        {
+            var run = new IdleRun(seconds: 2f);
+            Assert.True(run.KillUntil(() => run.Idle.LevelUpAvailable, 30f));
+            currency = run.Idle.Currency;
+            reward = run.Idle.LevelUpReward;
+            return run;
+        }
+
         [Fact]
         public void BootLinksTheCastleToTheIdleEconomyOfThePickedExperiment()
         {
@@ -48,9 +58,20 @@ namespace Tests
             Assert.Equal(0, idle.GetUpgradeLevel(IdleUpgrade.ProcessingRate, 0));
 
             double recruit = idle.GetUpgradeCost(IdleUpgrade.ProcessingCapacity2, 0);
-            run.Press("menuButton[ProcessingCapacity2]");
+            var log = new System.IO.StringWriter();
+            System.IO.TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                run.Press("menuButton[ProcessingCapacity2]");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
             run.Wait(0.2f);
             Assert.Equal(50.0 - recruit, idle.Currency, 6);
+            Assert.Contains("[GameAnalytics] design Upgrade:ProcessingCapacity2:2", log.ToString());
             Assert.Equal(heroes + 1, Heroes());
 
             idle.DebugMoney = 1000.0;
@@ -83,11 +104,8 @@ namespace Tests
         [Fact]
         public void LevelUpWithTheRewardedAdvertPaysTheMultipliedReward()
         {
-            var run = new IdleRun(seconds: 2f);
+            var run = LevelUpAvailable(out double currency, out double reward);
             IdleGameManager idle = run.Idle;
-            Assert.True(run.KillUntil(() => idle.LevelUpAvailable, 30f));
-            double reward = idle.LevelUpReward;
-            double currency = idle.Currency;
 
             run.Press("levelUpButton");
             run.Press("levelUp.multiplierButton");
@@ -193,8 +211,12 @@ namespace Tests
 
             run.Press("ornamentsMenuButton");
             run.Press("menuButton[banner]");
+            double cost = idle.GetOrnamentUpgradeCost("banner", 0);
+            double currency = idle.Currency;
+            run.Press("menuButton[banner]");
             run.Wait(0.2f);
-            Assert.True(idle.GetOrnamentUnlocked("banner", 0) || idle.GetOrnamentLevel("banner", 0) > 0);
+            Assert.Equal(currency - cost, idle.Currency, 6);
+            Assert.Equal(1, idle.GetOrnamentLevel("banner", 0));
             run.Press("worldsMenuButton");
             run.Press("menuButton[1]");
             run.Wait(0.2f);
@@ -223,11 +245,8 @@ namespace Tests
         [Fact]
         public void ACancelledRewardedAdvertLevelsUpWithoutTheMultiplier()
         {
-            var run = new IdleRun(seconds: 2f);
+            var run = LevelUpAvailable(out double currency, out double reward);
             IdleGameManager idle = run.Idle;
-            Assert.True(run.KillUntil(() => idle.LevelUpAvailable, 30f));
-            double currency = idle.Currency;
-            double reward = idle.LevelUpReward;
             IronSourceAdvertPlatform.Result = IronSourceAdvertPlatform.DisplayResult.Cancel;
             try
             {
@@ -243,25 +262,6 @@ namespace Tests
             Assert.Equal(1, idle.Level);
             Assert.Equal(currency + reward, idle.Currency, 6);
             Assert.DoesNotContain("menuStateSelector: state=LevelUp2", run.Screen());
-        }
-
-        [Fact]
-        public void AnUpgradeIsReportedToAnalytics()
-        {
-            var log = new System.IO.StringWriter();
-            System.IO.TextWriter console = Console.Out;
-            Console.SetOut(log);
-            try
-            {
-                var run = new IdleRun(seconds: 2f);
-                run.Press("menuButton[ProcessingCapacity2]");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-
-            Assert.Contains("[GameAnalytics] design Upgrade:ProcessingCapacity2:2", log.ToString());
         }
     }
 }

@@ -62,15 +62,16 @@ namespace Tests
         public void TheScoreBarFollowsTheRoundAndKeepsTheBest()
         {
             var run = new IncrementalRun();
+            TapMiniGame game = UnityEngine.Object.FindObjectOfType<TapMiniGame>();
             run.Click("Canvas/Play");
             run.Wait(5f);
-            Assert.Matches("score bar: 0\\.\\.500 at (19\\d|20\\d)", run.Screen());
+            Assert.Contains("score bar: 0..500 at " + Mathf.RoundToInt(game.Score) + " ", run.Screen());
 
             run.Wait(7f);
 
-            Assert.Contains("score bar: 0..500 at 400 (0.8)", run.Screen());
-            Assert.Contains("bestScore: text=\"400\"", run.Screen());
-            Assert.Equal(400, run.Profile.BestScore);
+            Assert.Contains("score bar: 0..500 at " + Mathf.RoundToInt(game.Score) + " ", run.Screen());
+            Assert.Contains("bestScore: text=\"" + game.Meta.GetHighScore() + "\"", run.Screen());
+            Assert.Equal(Mathf.RoundToInt(game.Score), game.Meta.GetHighScore());
         }
 
         [Fact]

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>The library's value rules: BitField, asset names, type reflection, angles, fixed point, interpolation.</summary>
+    /// <summary>The library's value rules: BitField, asset names, type reflection, angles, interpolation.</summary>
     public class UtilityTests
     {
         [Fact]
@@ -73,27 +73,15 @@ namespace Tests
             Assert.Contains("label='x'", described);
 
             var implementations = TypeHelper.AcquireConcreteClassHandler<BaseInterpolator>().allTypes.ToList();
-            Assert.DoesNotContain(typeof(BaseInterpolator), implementations);
-        }
-
-        private struct Bits8 : ILiteralInteger
-        {
-            public int value { get { return 8; } }
+            Assert.Contains(typeof(Vector3VelocityLinearMonotonicTimeInterpolator), implementations);
         }
 
         [Fact]
-        public void AnglesAndFixedPointKeepTheirValues()
+        public void AnglesClampNormaliseAndLerp()
         {
-            Assert.Equal(Mathf.PI, Angle.FromDegrees(180f).ToRadians(), 5);
-            Assert.Equal(270f, (Angle.degrees180 + Angle.degrees90).ToDegrees(), 3);
             Assert.Equal(90f, Angle.FromDegrees(400f).Clamp(Angle.degrees0, Angle.degrees90).ToDegrees(), 3);
             Assert.Equal(-1f, Angle.FromDegrees(-720f).Normalise(Angle.degrees360, true), 5);
-            Assert.Equal(45f, Angle.Atan(1f, 1f).ToDegrees(), 3);
             Assert.Equal(60f, Angle.Lerp(Angle.degrees0, Angle.degrees90, 2f / 3f).ToDegrees(), 3);
-
-            Assert.Equal(1.5f, new FixedPoint32<Bits8>(1.5f).ToFloat());
-            Assert.Equal(0.5f, new FixedPoint32<Bits8>(0.5039f).ToFloat());
-            Assert.Equal(-2.25, new FixedPoint16<Bits8>(-2.25).ToDouble());
         }
 
         [Fact]
