@@ -18,7 +18,6 @@ namespace UnityEngine
         static uint[] crcTable;
 
         readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
-        readonly HashSet<int> triggers = new HashSet<int>();
 
         /// <summary>Names of the triggers set and of the states played, in order (stand-in records for hosts and tests).</summary>
         public readonly List<string> TriggersSet = new List<string>();
@@ -50,15 +49,10 @@ namespace UnityEngine
         static string NameOf(int id) { lock (names) return names.TryGetValue(id, out var n) ? n : id.ToString(); }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-        public void SetTrigger(int id) { triggers.Add(id); TriggersSet.Add(NameOf(id)); }
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { triggers.Remove(id); }
+        public void SetTrigger(int id) { TriggersSet.Add(NameOf(id)); }
 
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
         public void SetBool(int id, bool value) { parameters[id] = value; }
-        /// <summary>A trigger reads as true while it is set, as trigger parameters do in Unity.</summary>
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { return triggers.Contains(id) || (parameters.TryGetValue(id, out var v) && v is bool b && b); }
 
         public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
         public void SetFloat(int id, float value) { parameters[id] = value; }
@@ -67,8 +61,6 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public void SetInteger(int id, int value) { parameters[id] = value; }
-        public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public int GetInteger(int id) { return parameters.TryGetValue(id, out var v) && v is int i ? i : 0; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {

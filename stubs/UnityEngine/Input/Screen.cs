@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Screen and UnityEngine.ScreenOrientation: a device screen whose size, dpi and
-// safe area the host sets (defaults: a 1080x1920 portrait phone at 420 dpi).
+// Stand-in for UnityEngine.Screen and UnityEngine.ScreenOrientation: a device screen whose size and dpi
+// the host sets (defaults: a 1080x1920 portrait phone at 420 dpi).
 namespace UnityEngine
 {
     public enum ScreenOrientation
@@ -15,7 +15,6 @@ namespace UnityEngine
     public static class Screen
     {
         static ScreenOrientation orientationValue;
-        static Rect? safeAreaValue;
 
         static Screen()
         {
@@ -29,7 +28,6 @@ namespace UnityEngine
             height = 1920;
             dpi = 420f;
             orientationValue = ScreenOrientation.Portrait;
-            safeAreaValue = null;
         }
 
         /// <summary>Pixel width; settable by the host.</summary>
@@ -38,13 +36,6 @@ namespace UnityEngine
         public static int height { get; set; }
         /// <summary>Dots per inch; settable by the host (0 when unknown).</summary>
         public static float dpi { get; set; }
-
-        /// <summary>The area not covered by notches or rounded corners; the whole screen unless the host sets it.</summary>
-        public static Rect safeArea
-        {
-            get { return safeAreaValue ?? new Rect(0f, 0f, width, height); }
-            set { safeAreaValue = value; }
-        }
 
         /// <summary>Setting a fixed orientation turns the screen, so width and height swap when it changes between portrait and landscape.</summary>
         public static ScreenOrientation orientation
