@@ -1,3 +1,7 @@
+/*
+ * Draws debug crosshairs and arrows from lines through Debug.DrawLine, each line with the colour
+ * and duration of its LineAttributes.
+ */
 using UnityEngine;
 
 namespace DallaVo.Helper

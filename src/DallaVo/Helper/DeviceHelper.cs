@@ -1,3 +1,7 @@
+/*
+ * Describes the device: whether it is an iPhone with the tall screen of the notched models, and a
+ * dictionary of platform, system, app version and screen values for analytics events.
+ */
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,3 +1,7 @@
+/*
+ * Disposes the object a reference holds after clearing the reference, so the reference never points
+ * at a disposed object.
+ */
 using System;
 
 namespace DallaVo.Helper

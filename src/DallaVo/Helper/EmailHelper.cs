@@ -1,3 +1,7 @@
+/*
+ * Opens the device's mail client on a new message through a mailto link, with the subject and body
+ * escaped for the link.
+ */
 using System;
 using UnityEngine;
 

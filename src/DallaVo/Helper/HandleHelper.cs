@@ -1,3 +1,7 @@
+/*
+ * Cancels the handle a reference holds after clearing the reference, so the reference never points
+ * at a cancelled handle.
+ */
 namespace DallaVo.Helper
 {
     public static class HandleHelper
