@@ -121,6 +121,7 @@ namespace Tests
             run.Press("purchaseButton");
             run.Wait(1f);
             Assert.Equal(50, store.Currency);
+            Assert.Contains("currency: text=\"50\" counting to 50", run.Screen());
             Assert.Matches("productState\\[Basic 2\\]: state=(Purchased|Selected)", run.Screen());
 
             run.Press("productButton[Basic 3]");
