@@ -9,4 +9,15 @@ public class Colours : ScriptableObject
     public static Color defaultPlayerAgentColour;
     [SerializeField]
     public static Color leaderPlayerAgentColour;
+
+    [SerializeField]
+    private Color defaultPlayerAgentColourValue;
+    [SerializeField]
+    private Color leaderPlayerAgentColourValue;
+
+    private void OnEnable()
+    {
+        defaultPlayerAgentColour = defaultPlayerAgentColourValue;
+        leaderPlayerAgentColour = leaderPlayerAgentColourValue;
+    }
 }
