@@ -754,6 +754,7 @@ namespace DallaVo.AssetManagement
 					else if(www.isDone)
 					{
 						operation.OnComplete(www.assetBundle);
+						www.Dispose();
 						return true;
 					}
 					else
