@@ -35,9 +35,9 @@ namespace DallaVo.AssetManagement
 			foreach(string assetName in assetsLoadedByName.Keys)
 			{
 				Object asset = assetsLoadedByName[assetName];
-				// Add throws on a name that is already cached; LoadAssets strips cached names
-				// before loading.
-				assetsByName.Add(assetName, asset);
+				// A name already cached by an overlapping load is overwritten; LoadAssets strips
+				// cached names before loading.
+				assetsByName[assetName] = asset;
 			}
 		}
 		#endregion
@@ -45,12 +45,16 @@ namespace DallaVo.AssetManagement
 		#region interface
 		public AssetManager.IHandle LoadAssets(AssetNameGathering assetNames, IAsynchronousOperation<Dictionary<string, Object>> callbacks)
 		{
+			AssetManager.IHandle thisHandle = null;
 			IAsynchronousOperation<Dictionary<string, UnityEngine.Object>> assetLoadOperation = new DefaultAsynchronousOperation<Dictionary<string, UnityEngine.Object>>((assetsLoadedByName) =>
 			{
 				OnAssetsLoaded(assetsLoadedByName);
 				callbacks.OnComplete(assetsLoadedByName);
 				// Cleared after completion so that a later Reset has nothing to cancel.
-				loadHandle = null;
+				if(loadHandle == thisHandle)
+				{
+					loadHandle = null;
+				}
 			}, callbacks);
 
 			var currentAssetNames = assetsByName.Keys;
@@ -58,7 +62,8 @@ namespace DallaVo.AssetManagement
 			// callback then receives only b.
 			assetNames.RemoveRange(currentAssetNames);
 
-			loadHandle = assetNames.LoadAssets(assetManager, assetLoadOperation);
+			thisHandle = assetNames.LoadAssets(assetManager, assetLoadOperation);
+			loadHandle = thisHandle;
 			return loadHandle;
 		}
 		#endregion
