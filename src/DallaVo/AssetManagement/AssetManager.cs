@@ -360,7 +360,7 @@ namespace DallaVo.AssetManagement
 
             public override bool Cancel()
             {
-                return base.Cancel() && handle.Cancel();
+                return base.Cancel() && (handle == null || handle.Cancel());
             }
 
             class Operation<TAsset> : IAsynchronousOperation<TAsset>, IAsynchronousOperationFailure
