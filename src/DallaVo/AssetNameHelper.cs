@@ -83,9 +83,9 @@ namespace DallaVo
                     var compareIndex = -1;
                     var searchItem = validNameComponents[0];
 
-                    // Scan every item in the target string until we find one that matches the first item in the criteria
+                    // Scan every item in the target string until we find one that matches the first item in the criteria and is followed by the rest of the criteria
                     for (int nameComponentIndex = 0; nameComponentIndex < validAssetNameComponents.Length; nameComponentIndex++)
-                        if (validAssetNameComponents[nameComponentIndex] == searchItem)
+                        if (validAssetNameComponents[nameComponentIndex] == searchItem && validAssetNameComponents.Skip(nameComponentIndex).Take(validNameComponents.Length).SequenceEqual(validNameComponents))
                             compareIndex = nameComponentIndex;
 
                     if (compareIndex > -1) // This asset begins with the first name component given, so lets compare the rest
