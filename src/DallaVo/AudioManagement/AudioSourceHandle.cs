@@ -50,7 +50,9 @@ namespace DallaVo.AudioManagement
 			DefaultAsynchronousOperation<AudioClip> loadAudioClipOperation = new DefaultAsynchronousOperation<AudioClip>();
 
 			Action<AudioClip> completionAction = delegate(AudioClip clip) {
-				this.OnClipLoaded(clip, parent, delay, playOnLoad, acquireAudioSource);
+				if(!this.cancelled) {
+					this.OnClipLoaded(clip, parent, delay, playOnLoad, acquireAudioSource);
+				}
 			};
 
 			Action cancelAction = delegate() {
@@ -75,7 +77,8 @@ namespace DallaVo.AudioManagement
 		}
 
 		private void OnException(Exception exception) {
-
+			UnityEngine.Debug.LogException(exception);
+			this.Cancel();
 		}
 
 		private static AudioSource AcquireAudioSource(GameObject parent) {
@@ -123,12 +126,16 @@ namespace DallaVo.AudioManagement
 		}
 
 		private AudioSource audioSource;
+
+		private bool cancelled;
 		
 		/// <summary>
 		/// Unregistering keeps OnUpdate from later raising onComplete for the stopped source.
 		/// onCancel is raised even when no source was ever set.
 		/// </summary>
 		public bool Cancel() {
+			this.cancelled = true;
+
 			if(this.audioSource != null) {
 				this.audioSource.Stop();
 
