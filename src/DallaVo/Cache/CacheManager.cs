@@ -318,6 +318,7 @@ namespace DallaVo.Cache
                 if (queue.Count > 0)
                 {
                     var nextFilePath = queue[0];
+                    nextFilePath.queueFilePath = null;
                     for (int i = 1; i < queue.Count; i++)
                     {
                         nextFilePath.Enqueue(queue[i]);
