@@ -49,17 +49,17 @@ namespace DallaVo.CameraManagement
         }
         public void SetHDREnabled(bool enabled)
         {
-            mainCamera.allowHDR = false;
+            mainCamera.allowHDR = enabled;
         }
 
         public void SetMSAAEnabled(bool enabled)
         {
-            mainCamera.allowMSAA = false;
+            mainCamera.allowMSAA = enabled;
         }
 
         public void SetOcclusionCullingEnabled(bool enabled)
         {
-            mainCamera.useOcclusionCulling = false;
+            mainCamera.useOcclusionCulling = enabled;
         }
 
         public RuntimeAnimatorController runtimeAnimatorController
