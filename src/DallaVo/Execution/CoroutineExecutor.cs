@@ -53,7 +53,21 @@ namespace DallaVo.Execution
       {
         IEnumerator current = currentEnumerators.Peek();
 
-        if (current.MoveNext())
+        bool moved;
+        try
+        {
+          moved = current.MoveNext();
+        }
+        catch (System.Exception e)
+        {
+          OnException(e);
+
+          unityCoroutine = null;
+
+          yield break;
+        }
+
+        if (moved)
         {
           object yieldedObject = current.Current;
 
