@@ -37,10 +37,17 @@ namespace DallaVo.Gui
         public event Action<TValue> onValueChanged;
 		
 
+		private bool internalValueHasChanged;
+
 		protected bool valueHasChanged
 		{
-			get;
-			private set;
+			get
+			{
+				bool changed = internalValueHasChanged;
+				internalValueHasChanged = false;
+				return changed;
+			}
+			private set { internalValueHasChanged = value; }
 		}
 
 
