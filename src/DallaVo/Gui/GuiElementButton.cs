@@ -28,7 +28,7 @@ namespace DallaVo.Gui
 		{
 			if (GUI.Button(position, label, style))
 			{
-                onPressed();
+                if (onPressed != null) onPressed();
 			}
 
 			// Always false, so a press never counts as a change for the enclosing group's
