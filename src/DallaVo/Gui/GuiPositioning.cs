@@ -26,9 +26,9 @@ namespace DallaVo.Gui
             {
                 if (internalIndentLevel != value)
                 {
-                    // The shift is value × 10, applied to the current rect. For example, setting
+                    // The shift is the change in level × 10, applied to the current rect. For example, setting
                     // level 2 from level 0 at x 0 with width 200 gives x 20 and width 180.
-                    float indentOffset = value * 10f;
+                    float indentOffset = (value - internalIndentLevel) * 10f;
                     position = new Rect(position.x + indentOffset, position.y, position.width - indentOffset, position.height);
                     internalIndentLevel = value;
                 }
