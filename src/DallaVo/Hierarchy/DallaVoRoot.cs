@@ -1,7 +1,7 @@
 /*
  * Single persistent root component. The first Awake records itself in Instance and, in play mode
- * only, creates an unhandled-exception handler; a second instance throws. OnDestroy clears
- * Instance, so a later access can build a new root.
+ * only, creates an unhandled-exception handler; a second instance throws. OnDestroy of the recorded
+ * root clears Instance, so a later access can build a new root.
  */
 using System;
 
@@ -41,7 +41,10 @@ namespace DallaVo.Hierarchy
 		{
 			DisposableHelper.DisposeAndMakeDefault(ref exceptionHandler);
 
-			Instance = null;
+			if (Instance == this)
+			{
+				Instance = null;
+			}
 
 			base.OnDestroy();
 		}
