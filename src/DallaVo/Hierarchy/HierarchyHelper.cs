@@ -141,6 +141,7 @@ namespace DallaVo.Hierarchy
 			Transform transform = gameObject.transform;
 			transform.position = position;
 			transform.rotation = rotation;
+			transform.parent = AcquireRootTransformInCurrentScene(gameObjectsName);
 			return gameObject;
 		}
 
@@ -199,6 +200,7 @@ namespace DallaVo.Hierarchy
 			Transform transform = gameObject.transform;
 			transform.position = position;
 			transform.rotation = rotation;
+			transform.parent = AcquireRootTransformInCurrentScene(gameObjectsName);
 			return component;
 		}
 
