@@ -136,7 +136,7 @@
 			Transform resultSpawnPosition = spawnPositions[element];
 			float x = Random.Range(-spawnRadiusX, spawnRadiusX);
 			float z = Random.Range(-spawnRadiusZ, spawnRadiusZ);
-			return (resultSpawnPosition.right * x) + (transform.forward * z) + resultSpawnPosition.position;
+			return (resultSpawnPosition.right * x) + (resultSpawnPosition.forward * z) + resultSpawnPosition.position;
 		}	
 
 		private GameObject GetRandomMonster () 
