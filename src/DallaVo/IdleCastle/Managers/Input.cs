@@ -60,6 +60,7 @@ namespace DallaVo.IdleCastle.Managers
 			TouchInputMoved (position);
 			break;
 		case TouchPhase.Ended:			
+		case TouchPhase.Canceled:
 			TouchInputEnded();
 			break;
 		default:			
