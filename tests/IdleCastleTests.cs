@@ -169,7 +169,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CastleStageIsKeptForTheNextRun()
+        public void CastleStageAndTheUnfinishedWaveAreKeptForTheNextRun()
         {
             var run = new IdleRun();
             string folder = run.Folder;
@@ -181,6 +181,8 @@ namespace Tests
 
             Assert.Equal(1, Field<int>(CastleManager.Instance, "castleStage"));
             Assert.Equal(slots, CastleManager.Instance.GetSlots().Count);
+            Assert.Equal(1, run.Level.waveManager.GetCurrentWave());
+            Assert.Equal(16, Field<List<int>>(run.Level.waveManager, "currentWaveSpawnCounts").Sum());
         }
 
         [Fact]
@@ -197,6 +199,12 @@ namespace Tests
             run.Wait(0.2f);
 
             Assert.Equal(kills, Field<int>(run.Level.waveManager, "currentWaveKillCount"));
+
+            // When the fever wave is over, the wave it interrupted goes on with the monsters it had left.
+            Assert.True(run.KillUntil(() => !Field<bool>(run.Level.waveManager, "isFeverMode"), 120f));
+            run.Wait(3.5f);
+            Assert.Equal(1, run.Level.waveManager.GetCurrentWave());
+            Assert.Equal(16 - kills, Field<List<int>>(run.Level.waveManager, "currentWaveSpawnCounts").Sum());
         }
 
         [Fact]

@@ -129,7 +129,17 @@ namespace DallaVo.IdleCastle.Managers
         {
             maxEnemyCount = enemyManager.GetMaxEnemyCount();
             SetCurrentWave(GetWaveData());
-            CreateNewWave();
+            if (currentWave > 0)
+            {
+                ResetWaveProgress();
+                currentWaveSection = 0;
+                CreateWave(enemyCountPerWave);
+                enemyManager.SetEnemySpawnerRoutine(currentWaveSpawnCounts[currentWaveSection]);
+            }
+            else
+            {
+                CreateNewWave();
+            }
         }
         void SetEndOfWaveSequence()
         {
@@ -144,6 +154,7 @@ namespace DallaVo.IdleCastle.Managers
         IEnumerator EndOfWaveSequence()
         {
             //Win State
+            bool resumePausedWave = false;
             if (isFeverMode)
             {
                 if (OnEndOfFeverWave != null)
@@ -151,6 +162,7 @@ namespace DallaVo.IdleCastle.Managers
                     OnEndOfFeverWave.Invoke();
                 }
                 SetFeverMode(false);
+                resumePausedWave = GetPausedWave() > 0;
             }
             else
             {
@@ -160,7 +172,17 @@ namespace DallaVo.IdleCastle.Managers
                 }
             }
             yield return new WaitForSeconds(3);
-            CreateNewWave();
+            if (resumePausedWave)
+            {
+                currentWaveSection = 0;
+                CreateWave(GetPausedWave());
+                PauseWave(0);
+                enemyManager.SetEnemySpawnerRoutine(currentWaveSpawnCounts[currentWaveSection]);
+            }
+            else
+            {
+                CreateNewWave();
+            }
         }
 
         public bool IsEndOfWave()
@@ -296,7 +318,7 @@ namespace DallaVo.IdleCastle.Managers
                     toSpawn = maxEnemyCount;
                 }
                 enemiesLeft -= toSpawn;
-                spawnArray[i] = toSpawn;
+                spawnArray[descendingKey[i].Key] = toSpawn;
             }
 
             //put it back how it started so we can retrieve values correctly in our descending function
