@@ -44,7 +44,7 @@ namespace DallaVo.IdleCastle.Views
                 }
                 else
                 {
-                    if (IsEnemyInWeaponRange(targetMonster.transform, flat: true, normalized: true))
+                    if (IsEnemyInWeaponRange(targetMonster.transform, flat: true))
                     {
                         UseWeapon(targetMonster);
                     }
