@@ -74,7 +74,7 @@ namespace DallaVo.IdleCastle.Views
         {
             GameObject projectileObj = Instantiate(projectilePrefab, transform.position + Vector3.up * 5f, Quaternion.identity) as GameObject;
             Projectile p = projectileObj.GetComponent<Projectile>();
-            p.SendProjectileTo(200f, target);
+            p.SendProjectileTo(projectileDamage, target);
         }
 
         private Monster GetClosest(Vector3 point, Collider[] enemyColliders)
