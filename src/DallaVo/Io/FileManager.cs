@@ -217,13 +217,13 @@ namespace DallaVo.Io
 				switch( fallbackOperationState )
 				{
 					case OperationState.Complete:
-						asynchronousOperation.OnComplete( data );
+						asynchronousOperation?.OnComplete( data );
 						break;
 					case OperationState.Failed:
-						asynchronousOperation.OnFailed( error );
+						asynchronousOperation?.OnFailed( error );
 						break;
 					case OperationState.Exception:
-						asynchronousOperation.OnException( exception );
+						asynchronousOperation?.OnException( exception );
 						break;
 					default:
 						// This is unexpected!
@@ -242,7 +242,7 @@ namespace DallaVo.Io
 					if( currentState != OperationState.Done && currentState != OperationState.Cancelled && currentState != OperationState.Released )
 					{
 						this.currentState = OperationState.Cancelled;
-						this.asynchronousOperation.OnCancel();
+						this.asynchronousOperation?.OnCancel();
 
 						Manager.CancelExecution( this );
 						
@@ -351,9 +351,12 @@ namespace DallaVo.Io
 				{
 					// Also runs after the early return; a cancelled or released operation is never
 					// enqueued because Cancel has already reported OnCancel.
-					if( operation.State != OperationState.Cancelled && operation.State != OperationState.Released )
+					lock( operation )
 					{
-						executionManger.EnqueueExecution( operation );
+						if( operation.State != OperationState.Cancelled && operation.State != OperationState.Released )
+						{
+							executionManger.EnqueueExecution( operation );
+						}
 					}
 				}
 			} );
@@ -408,9 +411,12 @@ namespace DallaVo.Io
 				}
 				finally
 				{
-					if( operation.State != OperationState.Cancelled && operation.State != OperationState.Released )
+					lock( operation )
 					{
-						executionManger.EnqueueExecution( operation );
+						if( operation.State != OperationState.Cancelled && operation.State != OperationState.Released )
+						{
+							executionManger.EnqueueExecution( operation );
+						}
 					}
 				}
 			} );
@@ -451,17 +457,17 @@ namespace DallaVo.Io
 
 			ThreadPool.QueueUserWorkItem( stateInfo =>
 			{
-				var jsonString = JsonDotNetHelper.SerialiseObject( jsonObject, false, JsonTypeHandling.Auto, false );
-
-				// Skips the file work when the handle was cancelled during serialisation; no
-				// temporary file exists yet, so nothing needs deleting.
-				if( operation.State == OperationState.Cancelled || operation.State == OperationState.Released )
-				{
-					return;
-				}
-
 				try
 				{
+					var jsonString = JsonDotNetHelper.SerialiseObject( jsonObject, false, JsonTypeHandling.Auto, false );
+
+					// Skips the file work when the handle was cancelled during serialisation; no
+					// temporary file exists yet, so nothing needs deleting.
+					if( operation.State == OperationState.Cancelled || operation.State == OperationState.Released )
+					{
+						return;
+					}
+
 					var temporaryFilePath = path.CreateTemporary();
 					Directory.CreateDirectory( path.GetDirectory() );
 					File.WriteAllText( temporaryFilePath, jsonString );
