@@ -22,6 +22,8 @@ namespace DallaVo.Io.Path
 
 		protected readonly char DirectorySeparator;
 
+		private static readonly Random TemporaryRandom = new Random();
+
 		/// <summary>
 		/// Static accessor that lets code outside the path classes read the protected string.
 		/// </summary>
@@ -113,7 +115,11 @@ namespace DallaVo.Io.Path
 		/// </summary>
 		protected string GetTemporaryPathString()
 		{
-			var random = new Random().Next();
+			int random;
+			lock( TemporaryRandom )
+			{
+				random = TemporaryRandom.Next();
+			}
 			var randomPart = random.ToString();
 
 			return pathString + "." + randomPart;
@@ -271,7 +277,7 @@ namespace DallaVo.Io.Path
 
 		public override string ToString()
 		{
-			return string.Format( "[" + GetType() + ": " + pathString + "]" );
+			return string.Format( "[{0}: {1}]", GetType(), pathString );
 		}
 	}
 }
