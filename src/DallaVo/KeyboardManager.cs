@@ -74,6 +74,7 @@ namespace DallaVo
 
                     return Finished();
                 case TouchScreenKeyboard.Status.Canceled:
+                case TouchScreenKeyboard.Status.LostFocus:
                     if (onCancelled != null)
                         onCancelled();
 
