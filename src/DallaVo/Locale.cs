@@ -143,8 +143,6 @@ namespace DallaVo {
 				case "SI":
 				case "ES":
 				case "SE":
-				// UK
-				case "GB":
 					return true;
 			}
 			return false;
