@@ -281,12 +281,17 @@ namespace DallaVo.NotificationManagement
 			{
 				sortedTriggers.Acquire();
 
-				foreach (INotificationTrigger trigger in sortedTriggers)
+				try
 				{
-					trigger.Invoke(notification);
+					foreach (INotificationTrigger trigger in sortedTriggers)
+					{
+						trigger.Invoke(notification);
+					}
 				}
-
-				sortedTriggers.Release();
+				finally
+				{
+					sortedTriggers.Release();
+				}
 			}
 
 			private int CalculateTriggerInsertionIndex(List<INotificationTrigger> triggers, INotificationTrigger triggerToInsert)
