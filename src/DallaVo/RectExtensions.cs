@@ -7,8 +7,8 @@ namespace DallaVo
         public static Rect NonInverted(this Rect rectangle)
         {
             return Rect.MinMaxRect(
-                rectangle.xMin, rectangle.yMin,
-                rectangle.xMax, rectangle.yMax);
+                Mathf.Min(rectangle.xMin, rectangle.xMax), Mathf.Min(rectangle.yMin, rectangle.yMax),
+                Mathf.Max(rectangle.xMin, rectangle.xMax), Mathf.Max(rectangle.yMin, rectangle.yMax));
         }
 
         public static Rect Union(this Rect rectangle, Rect otherRectangle)
