@@ -18,7 +18,7 @@ namespace DallaVo.Rendering.Projector
 
         public override bool Equals(object obj)
         {
-            if (obj.GetType() != this.GetType())
+            if (obj == null || obj.GetType() != this.GetType())
             {
                 return false;
             }
