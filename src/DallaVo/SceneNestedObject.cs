@@ -75,6 +75,7 @@ namespace DallaVo {
 			public void Execute() {
 				Manager.StartCoroutine(CaptureScreen((UnityEngine.Texture2D texture) => {
 					byte[] bytes = UnityEngine.ImageConversion.EncodeToJPG(texture);
+					UnityEngine.Object.Destroy(texture);
 					handle = FileManager.WriteFile(Path, bytes, this, true);
 				}));
 			}
