@@ -24,7 +24,7 @@ namespace DallaVo.Social
                 bool authenticated = hasLeaderboardSocialPlatform.LocalUser.authenticated;
                 if (!authenticated)
                 {
-                    _ = hasLeaderboardSocialPlatform.LocalUser;
+                    bad(hasLeaderboardSocialPlatform);
                 }
             }
         }
@@ -66,6 +66,12 @@ namespace DallaVo.Social
                     callback(allSucceeded);
                 }
             };
+            if (socialPlatforms.Count == 0)
+            {
+                AllFriendsLoaded = true;
+                callback(allSucceeded);
+                return;
+            }
             for (int i = 0; i < socialPlatforms.Count; ++i)
             {
                 if (socialPlatforms[i].LocalUser.authenticated)
