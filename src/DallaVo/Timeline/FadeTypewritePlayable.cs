@@ -54,7 +54,7 @@ namespace DallaVo.Timeline
                 this.typewrite.Stop();
             }
 
-            if (info.seekOccurred && info.evaluationType == FrameData.EvaluationType.Evaluate)
+            if (this.textUi != null && info.seekOccurred && info.evaluationType == FrameData.EvaluationType.Evaluate)
             {
                 var color = this.textUi.color;
                 color.a = 0;
@@ -68,7 +68,7 @@ namespace DallaVo.Timeline
             {
                 var currentTime = (float)playable.GetTime();
 
-                typewrite.Update(Time.deltaTime);
+                typewrite.Update(info.deltaTime);
 
                 this.textUi.text = this.typewrite.Text;
 

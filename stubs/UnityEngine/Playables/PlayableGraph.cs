@@ -12,6 +12,7 @@ namespace UnityEngine.Playables
         public enum EvaluationType { Evaluate = 0, Playback = 1 }
 
         public EvaluationType evaluationType { get; internal set; }
+        public float deltaTime { get; internal set; }
         /// <summary>True on the first frame after the playable's time was set; nothing sets it here.</summary>
         public bool seekOccurred { get; }
     }
@@ -63,7 +64,7 @@ namespace UnityEngine.Playables
         /// <summary>Advances every playable by deltaTime and processes one frame (a playable added to a playing graph starts first).</summary>
         public void Evaluate(float deltaTime = 0f)
         {
-            var frame = new FrameData { evaluationType = data.playing ? FrameData.EvaluationType.Playback : FrameData.EvaluationType.Evaluate };
+            var frame = new FrameData { evaluationType = data.playing ? FrameData.EvaluationType.Playback : FrameData.EvaluationType.Evaluate, deltaTime = deltaTime };
             foreach (var p in data.playables.ToArray())
             {
                 p.time += deltaTime;
