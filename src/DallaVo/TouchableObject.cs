@@ -166,7 +166,7 @@ namespace DallaVo
             {
                 if(colliderList == null)
                 {
-                    colliderList = new List<Collider>(colliders);
+                    colliderList = colliders != null ? new List<Collider>(colliders) : new List<Collider>();
                     colliders = null;
                 }
                 return colliderList;
@@ -277,7 +277,10 @@ namespace DallaVo
 		{
 			foreach( Collider collider in Colliders )
 			{
-				collider.enabled = enable;
+				if( collider != null )
+				{
+					collider.enabled = enable;
+				}
 			}
 		}
         
@@ -341,7 +344,14 @@ namespace DallaVo
         
         public void SyncInspectorColliders()
         {
-            colliderList = new List<Collider>( colliders );
+            if( colliders != null )
+            {
+                colliderList = new List<Collider>( colliders );
+            }
+            else if( colliderList == null )
+            {
+                colliderList = new List<Collider>();
+            }
         }
         
         /// <summary>
