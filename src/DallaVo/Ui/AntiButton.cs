@@ -16,14 +16,13 @@ namespace DallaVo.Ui
         public event Action onPressedUp;
 
         protected virtual void Update() {
-            // A press is tested first, so a release in the same frame is checked only when there
-            // is no press or no press listener.
+            // A press is tested first, then a release in the same frame is checked as well.
             if (Input.GetMouseButtonDown(0) && onPressedDown != null) {
                 if (!ChildPressed) {
                     onPressedDown.Invoke();
                 }
             }
-            else if (Input.GetMouseButtonUp(0) && onPressedUp != null) {
+            if (Input.GetMouseButtonUp(0) && onPressedUp != null) {
                 if (!ChildPressed) {
                     onPressedUp.Invoke();
                 }
