@@ -16,7 +16,7 @@ namespace DallaVo.Ui
 
         private static Camera GetWorldCamera(Canvas canvas)
         {
-            if ((canvas != null) && (canvas.renderMode == RenderMode.WorldSpace))
+            if ((canvas != null) && (canvas.renderMode != RenderMode.ScreenSpaceOverlay))
             {
                 return canvas.worldCamera;
             }
