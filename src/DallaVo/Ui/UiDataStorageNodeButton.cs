@@ -52,11 +52,13 @@ namespace DallaVo.Ui
 		public void ClearPressedDownActionList()
 		{
 			pressedDownAction = null;
+			pressedDownActionWithData = null;
 		}
 
 		public void ClearPressedUpActionList()
 		{
 			pressedUpAction = null;
+			pressedUpActionWithData = null;
 		}
 
 		public void ClearAllActions()
