@@ -22,6 +22,8 @@ namespace DallaVo.Ui
 		public StringValue cacheFolder;
 		private IHandle handle;
 		private Coroutine coroutine;
+		private WWW download;
+		private DallaVo.Cache.CacheManager.IFilePath downloadFilePath;
 		private DallaVo.Cache.CacheManager CacheManager { get { return Manager.CacheManager; } }
 
 		public virtual string Url
@@ -52,6 +54,16 @@ namespace DallaVo.Ui
 			else if(coroutine != null)
 			{
 				Manager.StopCoroutine(coroutine);
+				if (downloadFilePath != null)
+				{
+					downloadFilePath.Dispose();
+					downloadFilePath = null;
+				}
+				if (download != null)
+				{
+					download.Dispose();
+					download = null;
+				}
 			}
 		}
 
@@ -63,11 +75,18 @@ namespace DallaVo.Ui
 		/// <param name="write">States if the www needs to write to the cache instead</param>
 		private IEnumerator WaitForDownload(WWW www, DallaVo.Cache.CacheManager.IFilePath filePath, bool write)
 		{
+			download = www;
+			downloadFilePath = filePath;
+
 			yield return www;
+
+			download = null;
+			downloadFilePath = null;
+			bool failed = !string.IsNullOrEmpty(www.error);
 
 			if (filePath != null)
 			{
-				if (write)
+				if (write && !failed)
 				{
 					WriteToCache(www, filePath);
 				}
@@ -77,7 +96,11 @@ namespace DallaVo.Ui
 				}
 			}
 
-			texture.Value = www.texture;
+			if (!failed)
+			{
+				texture.Value = www.texture;
+			}
+			www.Dispose();
 			coroutine = null;
 		}
 		
