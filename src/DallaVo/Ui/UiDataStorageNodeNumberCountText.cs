@@ -23,10 +23,10 @@ namespace DallaVo.Ui
                 switch (valueRoundingOption)
                 {
                     case UiDataStorageNodeNumberText.ValueRoundingOption.FloorToInt:
-                        currentValue = (int)Math.Floor(currentValue);
+                        currentValue = Math.Floor(currentValue);
                         break;
                     case UiDataStorageNodeNumberText.ValueRoundingOption.CeilingToInt:
-                        currentValue = (int)Math.Ceiling(currentValue);
+                        currentValue = Math.Ceiling(currentValue);
                         break;
                 }
 
