@@ -30,10 +30,10 @@ namespace DallaVo.Ui
 					number = (long)Math.Floor(value);
 					break;
 				case ValueRoundingOption.Round:
-					number = (long)(value + 0.5);
+					number = (long)Math.Floor(value + 0.5);
 					break;
 				case ValueRoundingOption.RoundToNearest10:
-					number = ((long)(value / 10 + 0.5)) * 10;
+					number = ((long)Math.Floor(value / 10 + 0.5)) * 10;
 					break;
 				case ValueRoundingOption.None:
 					number = value;
