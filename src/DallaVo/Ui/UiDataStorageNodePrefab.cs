@@ -59,6 +59,8 @@ namespace DallaVo.Ui
 
         public void OnException(Exception exception)
         {
+            Debug.LogException(exception);
+
             prefab.Unset();
 
             handle = null;
