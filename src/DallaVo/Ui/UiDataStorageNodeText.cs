@@ -30,6 +30,8 @@ namespace DallaVo.Ui
 
 	        foreach (var substitution in substitutionList)
 	        {
+	            if (substitution == null)
+	                continue;
 	            ((IUiDataStorageTextSubstitution)substitution).Initialise(LocalisationConverter);
 	        }
 	    }
