@@ -108,7 +108,7 @@ namespace DallaVo.Ui
         {
             foreach (IUiDataStorageTextSubstitution substitution in substitutionList)
             {
-                if (substitution.SubstitutionIdentifier == identifier)
+                if (substitution != null && substitution.SubstitutionIdentifier == identifier)
                 {
                     return substitution;
                 }
