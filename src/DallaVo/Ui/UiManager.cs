@@ -83,6 +83,7 @@ namespace DallaVo.Ui
 			}
 
 			public HashSet<Coroutine> delayedActionSet = new HashSet<Coroutine>();
+			private HashSet<IDisposable> delayedBlockerSet = new HashSet<IDisposable>();
 			#endregion
 
 			#region Constructable
@@ -110,6 +111,13 @@ namespace DallaVo.Ui
 					Manager.StopCoroutine(coroutine);
 				}
 
+				foreach (IDisposable blocker in delayedBlockerSet)
+				{
+					blocker.Dispose();
+				}
+
+				delayedBlockerSet.Clear();
+
 				Manager.PanelClosed(this);
 
 				Data.Shutdown();
@@ -129,9 +137,11 @@ namespace DallaVo.Ui
 			protected void DelayedActionBlocked(float delay, Action action)
 			{
 				IDisposable blocker = Manager.BlockInput();
+				delayedBlockerSet.Add(blocker);
 
 				DelayedAction(delay, () =>
 				{
+					delayedBlockerSet.Remove(blocker);
 					action();
 					blocker.Dispose();
 				});
