@@ -169,6 +169,7 @@ namespace DallaVo.Ui
 			
 			Setup(width, height, targetPrefab, targetOffset, targetRotation, cameraNearClip, cameraFarClip);
 			Fov = cameraFov;
+			Orthographic = false;
 		}
 		
 		/// <summary>
