@@ -14,6 +14,7 @@ namespace DallaVo.Ui
 		private UiAnimatePopulatorSingleClip animateSingleClip;
 		State currentState;
 		bool playing;
+		Action unsubscribeStateChanged;
 		[SerializeField]
 		private bool animateAtStartup = true;
 
@@ -62,6 +63,11 @@ namespace DallaVo.Ui
 
 			if (currentState == null || currentState.state != currentStateString)
 			{
+				if (unsubscribeStateChanged != null)
+				{
+					unsubscribeStateChanged();
+					unsubscribeStateChanged = null;
+				}
 				currentState = Array.Find(stateList, item => item.state == currentStateString);
 				if (currentState != null)
 				{
@@ -71,8 +77,10 @@ namespace DallaVo.Ui
 						animateSingleClip.SetClip(currentState.animation);
 						Action<bool> stateChangedAction = null;
 						var animationData = animateSingleClip.AnimationDataStorageNode;
-						stateChangedAction = (inconsequential) => { selectorData.OnStateComplete(currentState.state); animationData.stateHasChangedEvent -= stateChangedAction;};
+						var startedState = currentState.state;
+						stateChangedAction = (inconsequential) => { selectorData.OnStateComplete(startedState); animationData.stateHasChangedEvent -= stateChangedAction;};
 						animationData.stateHasChangedEvent += stateChangedAction;
+						unsubscribeStateChanged = () => { animationData.stateHasChangedEvent -= stateChangedAction; };
 					}
 					else if (shouldAnimate)
 					{
@@ -80,6 +88,10 @@ namespace DallaVo.Ui
 						animationObject.Play(PlayMode.StopAll);
 						playing = true;
 					}
+				}
+				else
+				{
+					playing = false;
 				}
 			}
 
