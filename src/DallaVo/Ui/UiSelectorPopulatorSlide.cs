@@ -14,6 +14,7 @@ namespace DallaVo.Ui
             [SerializeField, UiDataStorageNodeSelector.State] public string state;
             [SerializeField] public RectTransform transform;
             private Vector3 origin;
+            private bool hasOrigin;
             
             public bool Active
             {
@@ -29,8 +30,9 @@ namespace DallaVo.Ui
                         if (value)
                         {
                             origin = transform.localPosition;
+                            hasOrigin = true;
                         }
-                        else
+                        else if (hasOrigin)
                         {
                             transform.localPosition = origin;
                         }
@@ -53,6 +55,7 @@ namespace DallaVo.Ui
         private Dictionary<string, State> stateMap;
         private State previousState;
         private State currentState;
+        private string currentNode;
         private float timer;
         
         protected override bool Setup()
@@ -79,6 +82,7 @@ namespace DallaVo.Ui
             {
                 var node = selectorData.CurrentStateString;
                 stateMap.TryGetValue(node, out currentState);
+                currentNode = node;
                 timer = 0.0f;
                 
                 if (previousState != currentState)
@@ -123,7 +127,7 @@ namespace DallaVo.Ui
                     }
 
                     previousState = currentState;
-                    selectorData.OnStateComplete(selectorData.CurrentStateString);
+                    selectorData.OnStateComplete(currentNode);
                 }
             }
         }
