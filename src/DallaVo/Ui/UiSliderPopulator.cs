@@ -63,6 +63,8 @@ namespace DallaVo.Ui
 
         protected override void Refresh()
         {
+            slider.minValue = minimumValue.Value;
+            slider.maxValue = maximumValue.Value;
             slider.value = sliderValue.Value;
         }
     }
