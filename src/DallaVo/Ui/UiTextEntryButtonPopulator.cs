@@ -63,6 +63,7 @@ namespace DallaVo.Ui
                         keyboard = null;
                         break;
                     case TouchScreenKeyboard.Status.Canceled:
+                    case TouchScreenKeyboard.Status.LostFocus:
                         keyboard = null;
                         break;
                 }
