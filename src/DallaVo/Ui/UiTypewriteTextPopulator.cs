@@ -17,6 +17,11 @@ namespace DallaVo.Ui
         private AnimationTypewrite typewrite;
 
         /// <summary>
+        /// The running typewrite animation, if any.
+        /// </summary>
+        private Coroutine typewriteRoutine;
+
+        /// <summary>
         /// Initialises a typewrite animation.
         /// </summary>
         protected override void Refresh()
@@ -25,10 +30,14 @@ namespace DallaVo.Ui
             
             if (!string.IsNullOrEmpty(text.text))
             {
+                if (typewriteRoutine != null)
+                {
+                    StopCoroutine(typewriteRoutine);
+                }
                 typewrite = new AnimationTypewrite(text.text, letterPause);
                 text.text = "";
                 
-                StartCoroutine(UpdateAnimation());
+                typewriteRoutine = StartCoroutine(UpdateAnimation());
             }
         }
 
