@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Linq;
 using DallaVo.Hierarchy;
 
 namespace DallaVo.VirtualPrefabManagement
@@ -72,7 +73,7 @@ namespace DallaVo.VirtualPrefabManagement
 		public void InstantiateVirtualChild()
 		{
 			//Before we add a new child, remove all existing children
-			foreach (Transform child in transform)
+			foreach (Transform child in transform.Cast<Transform>().ToArray())
 			{	
 				if (Application.isPlaying)
 				{
