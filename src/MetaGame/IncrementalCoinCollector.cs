@@ -46,7 +46,8 @@ namespace MetaGame
 		{
 			if (gameObject.activeSelf)
 			{
-                collectDialogue.CoinsCollected();
+                if (collectDialogue != null)
+                    collectDialogue.CoinsCollected();
                 gameObject.SetActive(false);
             }
 		}
