@@ -50,14 +50,19 @@ namespace MetaGame
                     return (long)(Math.Pow(1.2, level - 4) * 2000);
 
                 case (UpgradeId.Producer4):
-                    return (long)(Math.Pow(1.2, (level - 5) * 40) * 20000);
+                    return ClampToLong(Math.Pow(1.2, (level - 5) * 40) * 20000);
 
                 case (UpgradeId.Producer5):
-                    return (long)(Math.Pow(1.2, (level - 6) * 100) * 200000);
+                    return ClampToLong(Math.Pow(1.2, (level - 6) * 100) * 200000);
 
                 default:
                     return 1;
             }
+        }
+
+        private static long ClampToLong(double value)
+        {
+            return value >= long.MaxValue ? long.MaxValue : (long)value;
         }
 
         static public long CalculateTapPowerValue(int level)
