@@ -312,7 +312,7 @@ namespace System
                     while (inheritanceChainType.BaseType != null)
                     {
                         inheritanceChainType = inheritanceChainType.BaseType;
-                        if (inheritanceChainType.IsGenericType && inheritanceChainType.GetGenericTypeDefinition() == baseType)
+                        if (inheritanceChainType.IsGenericType && (inheritanceChainType.GetGenericTypeDefinition() == baseType || inheritanceChainType == baseType))
                         {
                             return true;
                         }
