@@ -105,10 +105,10 @@ namespace Template {
         protected override void OnDeactivate() {
             AdvertManager.OnAdvertAvailable -= OnAdvertManagerAdvertAvailable;
 
-            if (requestAdvertDelayedCoroutine != null) {
-                StopCoroutine(requestAdvertDelayedCoroutine);
-                requestAdvertDelayedCoroutine = null;
+            foreach (var coroutine in requestAdvertDelayedCoroutines.Values) {
+                StopCoroutine(coroutine);
             }
+            requestAdvertDelayedCoroutines.Clear();
             
             base.OnDeactivate();
         }
@@ -210,17 +210,17 @@ namespace Template {
             RequestAdvert(AdType.Interstitial);
         }
 
-        private Coroutine requestAdvertDelayedCoroutine;
+        private readonly Dictionary<AdType, Coroutine> requestAdvertDelayedCoroutines = new Dictionary<AdType, Coroutine>();
         
         private void RequestAdvert(AdType adType, Single delay) {
-            if (requestAdvertDelayedCoroutine != null) return;
-            requestAdvertDelayedCoroutine = StartCoroutine(RequestAdvertDelayed(adType, delay));
+            if (requestAdvertDelayedCoroutines.ContainsKey(adType)) return;
+            requestAdvertDelayedCoroutines[adType] = StartCoroutine(RequestAdvertDelayed(adType, delay));
         }
         
         private IEnumerator RequestAdvertDelayed(AdType adType, Single delay) {
             yield return new WaitForSeconds(delay);
             RequestAdvert(adType);
-            requestAdvertDelayedCoroutine = null;
+            requestAdvertDelayedCoroutines.Remove(adType);
         }
         
         private void RequestAdvert(AdType adType) {
