@@ -37,7 +37,10 @@ namespace Template.Iap
         {
             gameManager = templateGameManager;
 
-            IapManager.RegisterListener(this);
+            if (IapManager != null)
+            {
+                IapManager.RegisterListener(this);
+            }
         }
 
         protected bool Pressed
@@ -66,12 +69,12 @@ namespace Template.Iap
             // The handler is attached only after a successful init, so a failed init leaves the
             // button without a click handler.
             button.onClick.AddListener(OnPressed);
-            gameObject.SetActive(Active);
+            button.gameObject.SetActive(Active);
         }
 
         protected virtual void Update()
         {
-            gameObject.SetActive (Active);
+            button.gameObject.SetActive (Active);
         }
 
         public virtual void OnInitializeFailure(InitializationFailureReason reason)
