@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace Template
@@ -542,13 +543,13 @@ namespace Template
             {
                 get
                 {
-                    return Convert.ToDouble(StoredValueString);
+                    return Convert.ToDouble(StoredValueString, CultureInfo.InvariantCulture);
                 }
             }
 
             public override bool SetValue(string stringValue)
             {
-                if (Double.TryParse(stringValue, out double value))
+                if (Double.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out double value))
                 {
                     Value = value;
                     return true;
@@ -689,11 +690,11 @@ namespace Template
                     return false;
                 }
     
-                if (Single.TryParse(info[0], out float x) == false)
+                if (Single.TryParse(info[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float x) == false)
                 {
                     return false;
                 }
-                if (Single.TryParse(info[1], out float y) == false)
+                if (Single.TryParse(info[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float y) == false)
                 {
                     return false;
                 }
