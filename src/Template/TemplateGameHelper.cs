@@ -48,7 +48,7 @@ namespace Template {
                 Uri uri = new Uri(newStoreUrl);
                 
                 string templateReplace = 
-                    uri.AbsolutePath == "/" ? 
+                    uri.AbsolutePath != "/" ? 
                         $"{GetDeepLinkPrefix(deepLinkType)}{deepLinkId}" :
                         $"{GetDeepLinkKey(deepLinkType)}";
                 
