@@ -140,10 +140,14 @@ namespace Tests
         public void SettingsToggleSoundAndTheKeyboardEntersThePlayerName()
         {
             var run = new ArcadeRun();
+            run.Game.Volume = 0.5f;
             run.Press("settingsButton");
             run.Press("soundButton");
             Assert.Contains("soundEnabledSelector: state=Off", run.Screen());
             Assert.False(run.Game.SoundEnabled);
+            Assert.Equal(0f, AudioListener.volume);
+            run.Press("soundButton");
+            Assert.Equal(0.5f, AudioListener.volume);
 
             run.Press("nameButton");
             run.Wait(0.5f);

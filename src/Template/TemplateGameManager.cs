@@ -191,7 +191,7 @@ namespace Template
             {
                 if (!Muted)
                 {
-                    AudioListener.volume = value ? 1.0f : 0.0f;
+                    AudioListener.volume = value ? Volume : 0.0f;
                 }
 
                 if (mainMenuPanel != null)
@@ -226,7 +226,7 @@ namespace Template
             set
             {
                 PlayerPrefs.SetFloat(GameManagerSoundVolumeKey, value);
-                if (!soundMuted)
+                if (!soundMuted && SoundEnabled)
                 {
                     AudioListener.volume = value;
                 }
@@ -2028,6 +2028,8 @@ namespace Template
                 if (!recycle)
                 {
                     StopListener<NotificationSingleTouchAndLift>(this);
+                    StopListener<NotificationAdvertLoaded>(this);
+                    StopListener<NotificationStoreChange>(this);
                 }
                 StopListener<TemplateStoreManager.CurrencyChangeNotification>(this);
                 StopBounce();
