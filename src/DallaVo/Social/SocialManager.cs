@@ -24,12 +24,12 @@ namespace DallaVo.Social
                 bool authenticated = hasLeaderboardSocialPlatform.LocalUser.authenticated;
                 if (!authenticated)
                 {
-                    bad(hasLeaderboardSocialPlatform);
+                    AuthenticateSocialPlatform(hasLeaderboardSocialPlatform);
                 }
             }
         }
         
-        void bad(SocialPlatform socialPlatformToAuthenticate)
+        void AuthenticateSocialPlatform(SocialPlatform socialPlatformToAuthenticate)
         {
             Action<bool> onAuthSocialPlatform = (success) =>
             {
