@@ -294,6 +294,11 @@ namespace DallaVo {
 
 			yield return loadingSceneOperation;
 			loadingSceneMap.Remove(sceneName);
+			if(loadingSceneOperation == null) {
+				scene.state = Scene.State.Failed;
+				currentState = State.Idle;
+				yield break;
+			}
 
 			PerformanceCounterHelper.EndTiming(performanceCounter);
 			PerformanceCounterHelper.BeginTiming(performanceCounter, "Activation");
@@ -491,7 +496,8 @@ namespace DallaVo {
 		}
 
 		/// <summary>
-		/// Both callbacks are wrapped so that finishing or cancelling one load starts the next. The
+		/// Both callbacks are wrapped so that finishing or cancelling the running load starts the
+		/// next, and cancelling a waiting load takes it out of the queue. The
 		/// load starts now if no loader is running; otherwise it waits under its scene name, and
 		/// Dictionary.Add throws if that name is already waiting. completionAction receives null on
 		/// failure.
@@ -504,15 +510,21 @@ namespace DallaVo {
 				LoadNextScene();
 			};
 
+			AdditiveSceneLoader loader = null;
 			Action onCancelAction = () => {
 				if(cancelAction != null) {
 					cancelAction();
 				}
-				LoadNextScene();
+				if(currentAdditiveSceneLoader == loader) {
+					LoadNextScene();
+				}
+				else {
+					additiveSceneLoadersBySceneName.Remove(sceneName);
+				}
 			};
 
 			Scene scene = CreateManagedObject<SceneManager, Scene>();
-			AdditiveSceneLoader loader = new AdditiveSceneLoader(this, sceneName, scene, onCompleteAction, onCancelAction);
+			loader = new AdditiveSceneLoader(this, sceneName, scene, onCompleteAction, onCancelAction);
 
 			loadingSceneMap.Add(sceneName);
 
@@ -591,19 +603,19 @@ namespace DallaVo {
 						PerformanceCounterHelper.EndTiming(performanceCounter);
 						yield break;
 					}
-
-					// An invalid scene that was not cancelled counts as a failed load and reports
-					// null to the completion callback.
-					if(scene.state != Scene.State.Cancelled) {
-						scene.state = Scene.State.Failed;
-						if(completionAction != null) {
-							completionAction(null);
-						}
-						scene.cancelAction = null;
-					}
-
-					PerformanceCounterHelper.EndTiming(performanceCounter);
 				}
+
+				// A load that Unity did not start, or an invalid scene, that was not cancelled
+				// counts as a failed load and reports null to the completion callback.
+				if(scene.state != Scene.State.Cancelled) {
+					scene.state = Scene.State.Failed;
+					if(completionAction != null) {
+						completionAction(null);
+					}
+					scene.cancelAction = null;
+				}
+
+				PerformanceCounterHelper.EndTiming(performanceCounter);
 			}
 		}
 	}
