@@ -133,8 +133,14 @@ namespace Tests
         [Fact]
         public void AudioPlaysThroughHandlesAndNotificationsMutesByReasonAndFades()
         {
+            // A mute set before the mixer has loaded is applied when it loads.
+            World.Manager<AudioManager>();
+            AudioManager.SetCategoryMuted(AudioManager.AudioCategory.Music, "call", true);
             var library = Start();
             var mixer = Resources.Load<AudioMixer>(AudioManager.MasterMixerName);
+            mixer.GetFloat(AudioManager.MasterMusicVolumeParameterKey, out float mutedBeforeLoad);
+            Assert.Equal(-80f, mutedBeforeLoad);
+            AudioManager.SetCategoryMuted(AudioManager.AudioCategory.Music, "call", false);
 
             var handle = library.Audio.PlayAudioClip(new AudioClipProperties("Beep", 0f));
             bool completed = false;

@@ -196,13 +196,15 @@ namespace DallaVo.AudioManagement
 		}
 
 		/// <summary>
-		/// Needs the master mixer to be loaded, since it indexes mixerParameterControls by
-		/// MasterMixerName.
+		/// Until the master mixer has loaded only the notification goes out; the mixer load then
+		/// applies the mutes in force.
 		/// </summary>
 		private void UpdateMasterMixerMute(AudioCategory category, bool muted) {
 			float muteValue = muted ? MixerMutedVolume : MixerRegularVolume;
 			string parameterKey = GetMasterMixerVolumeParameterKey(category);
-			mixerParameterControls[MasterMixerName].SetParameterValue(parameterKey, muteValue);
+			if(mixerParameterControls != null && mixerParameterControls.ContainsKey(MasterMixerName)) {
+				mixerParameterControls[MasterMixerName].SetParameterValue(parameterKey, muteValue);
+			}
 
 			this.Trigger(new NotificationUpdateAudioMuteStatus(category, muted));
 		}
