@@ -242,16 +242,20 @@ namespace DallaVo.Networking
 
 			// Private methods
 
+			// A cancelled send completes on a RestSharp thread, so the queue is only touched under its lock
 			private IHandle EnqueueRequest(Request request)
 			{
-				var requestNode = queue.AddLast(request);
-
-				request.Initialise(this, requestNode);
-
-				// If this node is at the front then we just started trying to send this request
-				if (requestNode == queue.First)
+				lock (queue)
 				{
-					ProcessQueue();
+					var requestNode = queue.AddLast(request);
+
+					request.Initialise(this, requestNode);
+
+					// If this node is at the front then we just started trying to send this request
+					if (requestNode == queue.First)
+					{
+						ProcessQueue();
+					}
 				}
 
 				return request;
@@ -265,8 +269,11 @@ namespace DallaVo.Networking
 				{
 					requestNode.Value.Send(delegate ()
 					{
-						queue.RemoveFirst();
-						ProcessQueue();
+						lock (queue)
+						{
+							queue.RemoveFirst();
+							ProcessQueue();
+						}
 					});
 				}
 			}
@@ -359,24 +366,27 @@ namespace DallaVo.Networking
 				// IHandle Methods
 				public bool Cancel()
 				{
-					if (sendHandle == null)
+					lock (queue.queue)
 					{
-						if (queueNode != null)
+						if (sendHandle == null)
 						{
-							if (CancelAction != null)
+							if (queueNode != null)
 							{
-								CancelAction.Invoke();
+								if (CancelAction != null)
+								{
+									CancelAction.Invoke();
+								}
+
+								queue.queue.Remove(queueNode);
+								queueNode = null;
+
+								return true;
 							}
-
-							queue.queue.Remove(queueNode);
-							queueNode = null;
-
-							return true;
 						}
-					}
-					else
-					{
-						return sendHandle.Cancel();
+						else
+						{
+							return sendHandle.Cancel();
+						}
 					}
 
 					return false;
@@ -444,7 +454,10 @@ namespace DallaVo.Networking
 			{
 				var newRequest = new Request(this, ConvertMethod(method));
 
-				this.requestList.Add(newRequest);
+				lock (this.requestList)
+				{
+					this.requestList.Add(newRequest);
+				}
 
 				return newRequest;
 			}
@@ -453,7 +466,10 @@ namespace DallaVo.Networking
 			{
 				var newRequest = new Request(this, resource, ConvertMethod(method));
 
-				this.requestList.Add(newRequest);
+				lock (this.requestList)
+				{
+					this.requestList.Add(newRequest);
+				}
 
 				return newRequest;
 			}
@@ -502,24 +518,31 @@ namespace DallaVo.Networking
 				}
 			}
 
+			// Abort callbacks come on a RestSharp thread, so the list is only touched under its lock
 			private void RequestComplete(Request request)
 			{
-				this.requestList.Remove(request);
+				lock (this.requestList)
+				{
+					this.requestList.Remove(request);
+				}
 			}
 
 			// Not part of IClient as that is exposed to clients
 			private void CancelAllRequests()
 			{
-				foreach ( var request in this.requestList )
+				lock (this.requestList)
 				{
-					request.Abort();
-				}
+					foreach ( var request in this.requestList )
+					{
+						request.Abort();
+					}
 
-				while ( this.requestList.Count > 0 )
-				{
-					var request = this.requestList[0];
-					request.Cancel();
-					this.requestList.Remove(request);
+					while ( this.requestList.Count > 0 )
+					{
+						var request = this.requestList[0];
+						request.Cancel();
+						this.requestList.Remove(request);
+					}
 				}
 			}
 
